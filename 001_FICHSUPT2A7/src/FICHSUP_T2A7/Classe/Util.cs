@@ -6,6 +6,8 @@ using System.Windows.Forms;
 using QUATEVIA.API.PP.UTILS.BD;
 using QUATEVIA.API.PP.UTILS;
 using QUATEVIA.API.PP.UTILS.DESIGN;
+using FICHSUP.BDD;
+using FICHSUP.Format;
 
 namespace FICHSUP_T2A7.Classe
 {

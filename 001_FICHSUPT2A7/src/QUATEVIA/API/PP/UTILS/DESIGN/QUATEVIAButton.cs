@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+namespace QUATEVIA.API.PP.UTILS.DESIGN
+{
+	/// <summary>
+	/// Bouton des écrans FICHSUP
+	/// </summary>
+	public class QUATEVIAButton : Button
+	{
+	}
+}
