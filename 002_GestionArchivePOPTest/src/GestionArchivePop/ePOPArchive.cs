@@ -756,7 +756,10 @@ commentaire = value;
       commun.QUATEVIAZipLib64.DecouperFichier(tmpZip, sRepertoireEnvoi + "tmp\\", 5120000);
 
       DirectoryInfo di = new DirectoryInfo(sRepertoireEnvoi + "tmp\\");
-      int NumberFiles = di.GetFiles().Length;
+      // parts in name order, the numbering of the archives (the file system returns them in any order)
+      FileInfo[] tParties = di.GetFiles();
+      Array.Sort(tParties, (a, b) => string.CompareOrdinal(a.Name, b.Name));
+      int NumberFiles = tParties.Length;
 
       nbPartiesArchive = Convert.ToString(NumberFiles);
 			
@@ -775,20 +778,18 @@ commentaire = value;
             return false;
         }
 		  			
-				// Relies on GetFiles returning the parts in the same order on each call, since
-				// index i is used to pick the name, hash and path.
-				datafileName = di.GetFiles()[i].Name;
+				datafileName = tParties[i].Name;
 				
 				//*** génère le fichier descriptif
 				genereDesc(tmpDesc, tmpManifestDesc);
 				
 				vStreamW = new StreamWriter(tmpManifestFile, false);
-        vStreamW.Write(ControlIntegrite.CalculHashFile(di.GetFiles()[i].FullName));
+        vStreamW.Write(ControlIntegrite.CalculHashFile(tParties[i].FullName));
         vStreamW.Close();
 
 				// Each part becomes <export>.<i>.pop.zip, e.g. export.0.pop.zip then
 				// export.1.pop.zip.
-				commun.QUATEVIAZipLib64.ArchiverFichiers("\"" + di.GetFiles()[i].FullName + "\";\"" + tmpManifestFile + "\";\"" + tmpDesc + "\";\"" + tmpManifestDesc + "\"", sFileArchiveExportPop + "." + Convert.ToString(i) + ".pop.zip");
+				commun.QUATEVIAZipLib64.ArchiverFichiers("\"" + tParties[i].FullName + "\";\"" + tmpManifestFile + "\";\"" + tmpDesc + "\";\"" + tmpManifestDesc + "\"", sFileArchiveExportPop + "." + Convert.ToString(i) + ".pop.zip");
 			}
 			
             if (System.IO.Directory.Exists(sRepertoireEnvoi + "tmp\\") == true)
