@@ -10,6 +10,20 @@ namespace FICHSUP.Tests
 	{
 		public readonly string Chemin = Path.Combine(Path.GetTempPath(), "fichsup_" + Guid.NewGuid().ToString("N"));
 
+		/// <summary>
+		/// Copie des fichiers livrés (sys\, doc\, fichsup.cfg) du dossier des tests
+		/// </summary>
+		public DossierAppli()
+		{
+			string sLivre = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/');
+			foreach (string sFichier in Directory.GetFiles(sLivre + "/sys", "*", SearchOption.AllDirectories))
+			{
+				Directory.CreateDirectory(Path.GetDirectoryName(Chemin + sFichier.Substring(sLivre.Length)));
+				File.Copy(sFichier, Chemin + sFichier.Substring(sLivre.Length));
+			}
+			File.Copy(sLivre + "/fichsup.cfg", Chemin + "/fichsup.cfg");
+		}
+
 		public DossierAppli(string sSchemaSql)
 		{
 			Directory.CreateDirectory(Path.Combine(Chemin, "sys/bd"));
