@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using QUATEVIADesign;
 using FICHSUP_T2A7.metier;
 using FICHSUP_T2A7.Classe;
-using GestionArchivePOP;
 
 namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
 {

@@ -1,0 +1,19 @@
+using System;
+using System.IO;
+
+namespace FICHSUP.Tests
+{
+	/// <summary>
+	/// Base du dossier des tests (celui de Application.ExecutablePath) : recréée depuis le script
+	/// livré, pour les classes qui la trouvent par le chemin de l'exécutable
+	/// </summary>
+	public static class BaseLivree
+	{
+		public static readonly string Dossier = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/');
+
+		public static void Reinitialiser()
+		{
+			File.Delete(Dossier + "/sys/bd/fichsup.mdb");
+		}
+	}
+}
