@@ -11,6 +11,8 @@ namespace FICHSUP.Tests
 	{
 		public static readonly string Dossier = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/');
 
+		public static readonly string ConnectionString = "provider = Microsoft.Jet.OLEDB.4.0;Data Source=" + Dossier + @"\sys\bd\fichsup.mdb";
+
 		public static void Reinitialiser()
 		{
 			File.Delete(Dossier + "/sys/bd/fichsup.mdb");

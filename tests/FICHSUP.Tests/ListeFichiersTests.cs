@@ -20,18 +20,13 @@ namespace FICHSUP.Tests
 			return (CheckedListBox)f.Controls["chklstFic"];
 		}
 
-		internal static void Cliquer(Control c)
-		{
-			typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(c, new object[] { System.EventArgs.Empty });
-		}
-
 		[Fact]
 		public void SelectionValideeRelueAuChargementSuivant()
 		{
 			FrmListFichSTD f = new FrmListFichSTD();
 			f.Show();
 			Assert.Equal(14, Liste(f).CheckedItems.Count);
-			Cliquer(f.Controls["labDeselect"]);
+			Ecrans.Cliquer(f.Controls["labDeselect"]);
 			Assert.Empty(Liste(f).CheckedItems);
 			Liste(f).SetItemChecked(Liste(f).Items.IndexOf("atu - Activité urgences"), true);
 			Liste(f).SetItemChecked(Liste(f).Items.IndexOf("mon - Molécules onéreuses"), true);
@@ -49,10 +44,10 @@ namespace FICHSUP.Tests
 		{
 			FrmListFichNonSTD f = new FrmListFichNonSTD();
 			f.Show();
-			Cliquer(f.Controls["labDeselect"]);
-			Cliquer(f.Controls["labSelect"]);
+			Ecrans.Cliquer(f.Controls["labDeselect"]);
+			Ecrans.Cliquer(f.Controls["labSelect"]);
 			Assert.Equal(14, Liste(f).CheckedItems.Count);
-			Cliquer(f.Controls["labDeselect"]);
+			Ecrans.Cliquer(f.Controls["labDeselect"]);
 			f.quateviaButtonValider.PerformClick();
 
 			Assert.Equal("", new DatabaseProcessor().RechBDDParamByNom("ListFicNonSTC"));

@@ -888,6 +888,60 @@ namespace FICHSUP.BDD
 		
 
 		/// <summary>
+		/// Report des enregistrements du mois précédent dont les clés sont absentes du mois en cours
+		/// </summary>
+		/// <param name="sPathApp">chemin de l'application</param>
+		/// <param name="sNomTable">table du fichier</param>
+		/// <param name="sListKeys">liste des champs clés des enregistrements</param>
+		/// <param name="sListExceptFic">liste des fichiers à exclure du report</param>
+		/// <param name="sFiness">finess en cours</param>
+		/// <param name="sPeriode">période (mois) en cours</param>
+		/// <param name="sAnnee">annee en cours</param>
+		/// <param name="sNomRef">fichier de reference champs de la table</param>
+		/// <param name="sNomTableRef">nom de la table de fichier de reference des champs de la table</param>
+		public void AjoutMoisPrec(string sPathApp,string sNomTable,string[] sListKeys,string[] sListExceptFic,
+			string sFiness,string sPeriode,string sAnnee,string sNomRef,string sNomTableRef)
+		{
+			CFonctions fonct = new CFonctions();
+			string fileName=sPathApp+ConfigurationSettings.AppSettings["bd"];
+			string connectString = "provider = Microsoft.Jet.OLEDB.4.0;Data Source="+fileName;
+			AccesBD BD = new AccesBD(connectString);
+
+			if(fonct.bCompListe(sNomTable,sListExceptFic))
+				return;
+
+			//mois precedent
+			string[] tPeriodePrec = fonct.CalculMoisPrec(sPeriode,sAnnee).Split(';');
+
+			//les valeurs sont comparées ici plutôt que dans la requête
+			DataTable dt = BD.doREQ_SEL_DT("SELECT * FROM "+sNomTable,sNomTable);
+			System.Collections.Hashtable htClesMois = new System.Collections.Hashtable();
+			foreach(DataRow r in dt.Rows)
+			{
+				if(EstDeLaPeriode(r,sFiness,sPeriode,sAnnee))
+					htClesMois[ValeursCles(r,sListKeys)] = r;
+			}
+			foreach(DataRow r in dt.Rows)
+			{
+				if(EstDeLaPeriode(r,sFiness,tPeriodePrec[0],tPeriodePrec[1]) && !htClesMois.ContainsKey(ValeursCles(r,sListKeys)))
+					InsertionEnrPeriodePrecedente(connectString,sNomTable,r,dt.Columns.IndexOf("PERIODE"),dt.Columns.IndexOf("ANNEE"),sPeriode,sAnnee);
+			}
+		}
+
+		private static bool EstDeLaPeriode(DataRow r,string sFiness,string sPeriode,string sAnnee)
+		{
+			return r["FINESS"].ToString()==sFiness && r["PERIODE"].ToString()==sPeriode && r["ANNEE"].ToString()==sAnnee;
+		}
+
+		private static string ValeursCles(DataRow r,string[] sListKeys)
+		{
+			string sCle = "";
+			foreach(string sChamp in sListKeys)
+				sCle += r[sChamp].ToString()+"\t";
+			return sCle;
+		}
+
+		/// <summary>
 		/// Execute une requête donnée
 		/// </summary>
 		/// <param name="sPathApp">chemin de l'application</param>

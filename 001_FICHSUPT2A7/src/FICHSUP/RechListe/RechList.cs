@@ -6,6 +6,8 @@ using System.IO;
 using System.Data;
 using FICHSUP.Fichiers;
 using FICHSUP_T2A7.metier;
+using FICHSUP.BDD;
+using FICHSUP.Format;
 
 namespace FICHSUP.RechListe
 {

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Data;
 using FICHSUP_T2A7.metier;
-using FICHSUP.Erreurs;
 using FICHSUP.BDD;
 using FICHSUP.Format;
 using FICHSUP.metier;
@@ -500,6 +499,8 @@ namespace FICHSUP_T2A7.Interface_graphique
 
 			if (dtaBase == null)
 				throw new System.NullReferenceException("Récupération de la base impossible");
+			//grille en lecture seule : pas de ligne d'ajout (Mono édite sinon une ligne inexistante)
+			dtaBase.DefaultView.AllowNew = false;
 
 			//--------------------------------------------
 			//Alimentation du pointeur sur datagrid (On ne veut pas afficher les colonnes systèmes)
@@ -658,6 +659,32 @@ namespace FICHSUP_T2A7.Interface_graphique
 			return Ok;
 		}
 
+
+		/// <summary>
+		/// Construit l'écran de saisie d'un type de fichier à partir du paramétrage (table Config,
+		/// liste des fichiers STC ou Non STC, format du type)
+		/// </summary>
+		/// <param name="NomTable">extension du type de fichier (nom de sa table)</param>
+		public static ISaisie CreerFenSaisie(string NomTable)
+		{
+			FileInfo fiAssembly = new FileInfo(System.Windows.Forms.Application.ExecutablePath);
+			string sPathApp = fiAssembly.DirectoryName;
+			DatabaseProcessor MonTrtBD = new DatabaseProcessor();
+
+			string sCleListe = MonTrtBD.RechBDDParamByNom(sPathApp,"STC") == "1" ? "RefLstFicSTC" : "RefLstFicNonSTC";
+			string sNomRefFic = sPathApp + System.Configuration.ConfigurationSettings.AppSettings[sCleListe];
+			System.Data.DataRow drFic = new CMetier().RechInfosFormat(NomTable, sNomRefFic, "fichier", "extension");
+			string sNomRef = sPathApp + System.Configuration.ConfigurationSettings.AppSettings[drFic.ItemArray[3].ToString()];
+
+			//table CCAM des actes externes CCAM
+			System.Data.DataTable dtabCCAM = null;
+			if (NomTable == "exc" || NomTable == "urc")
+				dtabCCAM = new FormatHandler().ReadXmlToDatatable(sPathApp + System.Configuration.ConfigurationSettings.AppSettings["Refexc"], System.Configuration.ConfigurationSettings.AppSettings["Texc"]);
+
+			return new ISaisie(sPathApp, drFic["cles"].ToString().Split(';'), NomTable,
+				MonTrtBD.RechBDDParamByNom(sPathApp,"Periode"), MonTrtBD.RechBDDParamByNom(sPathApp,"Annee"), MonTrtBD.RechBDDParamByNom(sPathApp,"FINESS"),
+				sNomRef, "champ", sNomRefFic, "fichier", drFic.Table.Columns.IndexOf("type"), dtabCCAM);
+		}
 
 		/// <summary>
 		///  Ouvre une fenêtre de saisie

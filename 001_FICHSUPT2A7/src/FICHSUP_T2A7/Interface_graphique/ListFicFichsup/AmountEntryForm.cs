@@ -6,9 +6,7 @@ using System.Data ;
 using FICHSUP.BDD ;
 using FICHSUP.metier ;
 using FICHSUP.Format ;
-using FICHSUP.API_DATA ;
 using FICHSUP_T2A7.metier ;
-using QUATEVIA.outils ;
 using QUATEVIA.API.PP.UTILS.BD ;
 
 namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup

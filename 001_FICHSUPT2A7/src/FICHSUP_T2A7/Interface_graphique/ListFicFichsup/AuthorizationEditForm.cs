@@ -4,12 +4,10 @@ using System.Configuration;
 using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
-using FichSup.Utils;
 using QUATEVIA.API.PP.UTILS.BD;
 using FICHSUP.BDD;
 using FICHSUP_T2A7.metier;
 using FICHSUP.Format;
-using FICHSUP_T2A7.UtilFichSup;
 
 namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 {

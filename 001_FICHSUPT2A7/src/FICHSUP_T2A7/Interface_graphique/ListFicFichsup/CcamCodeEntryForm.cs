@@ -9,7 +9,7 @@ using FICHSUP_T2A7.Interface_graphique.ListFicFichsup;
 using FICHSUP_T2A7.metier;
 using FICHSUP;
 using FICHSUP.metier;
-using ISaisie;
+using static FICHSUP_T2A7.Interface_graphique.ISaisie;
 using QUATEVIA.API.PP.UTILS.BD;
 using FICHSUP.Format;
 using FICHSUP.BDD;

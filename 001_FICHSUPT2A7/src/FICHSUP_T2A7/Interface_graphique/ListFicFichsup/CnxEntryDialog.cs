@@ -7,7 +7,6 @@ using System.Data;
 
 using FICHSUP.BDD;
 using FICHSUP.Format;
-using FICHSUP.Interfaces;
 using FICHSUP_T2A7.metier;
 
 namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup

@@ -5,15 +5,9 @@ using System.Windows.Forms;
 using System.Data;
 using FICHSUP.metier;
 using FICHSUP.BDD;
-using FICHSUP.CWindow;
-using FICHSUP.Vide;
-using FICHSUP.Datagrid;
 using FICHSUP.Format;
 using System.Configuration;
-using GestionArchivePOP;
-using ControlIntegrite;
 using QUATEVIA.API.PP.UTILS.BD;
-using ISaisie;
 using FICHSUP_T2A7.metier;
 using System.Resources;
 

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ISaisie;
+using static FICHSUP_T2A7.Interface_graphique.ISaisie;
 using FICHSUP_T2A7.metier;
 
 namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup

@@ -8,7 +8,7 @@ using FICHSUP.metier;
 using FICHSUP.BDD;
 using FICHSUP.Format;
 using FICHSUP_T2A7.metier;
-using ISaisie;
+using static FICHSUP_T2A7.Interface_graphique.ISaisie;
 
 namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 {

@@ -7,7 +7,7 @@ using QUATEVIA.API.PP.UTILS.BD;
 using FICHSUP.BDD;
 using FICHSUP.Format;
 using FICHSUP.RechListe;
-using ISaisie;
+using static FICHSUP_T2A7.Interface_graphique.ISaisie;
 using FICHSUP.metier;
 using FICHSUP_T2A7.metier;
 namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup

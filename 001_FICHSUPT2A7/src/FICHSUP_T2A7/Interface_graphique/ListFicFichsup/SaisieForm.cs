@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
-using ISaisie = FICHSUP_T2A7.Interface_graphique.Interface_generique;
 using QUATEVIA.API.PP.UTILS.BD;
 using System.Configuration;
 using FICHSUP;
@@ -30,7 +29,7 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
         private string _LibelleFic;
         private string _TypeFic;
         private string _NomFic;
-        private Interface_graphique.Interface_generique.eRetourTrt _TypeTrt;
+        private ISaisie.eRetourTrt _TypeTrt;
         private string _NumEnr;
         private int _LigCur;
         private string _PathApp;
@@ -45,7 +44,7 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
         private string _Annee;
         private string _NomKey;
 
-        public SaisieForm(string sPathApp, DataRow dr, string sNumEnr, int iLigCur, Interface_graphique.Interface_generique.eRetourTrt eTypeTrt)
+        public SaisieForm(string sPathApp, DataRow dr, string sNumEnr, int iLigCur, ISaisie.eRetourTrt eTypeTrt)
         {
             InitializeComponent();
             oMet = new FICHSUP_T2A7.metier.CMetier();
@@ -96,7 +95,7 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 
             // In delete and update modes, the stored record is loaded so the user sees its current
             // count.
-            if (eTypeTrt == Interface_graphique.Interface_generique.eRetourTrt.Suppression)
+            if (eTypeTrt == ISaisie.eRetourTrt.Suppression)
             {
                 this.btnOK.Text = "Supprimer";
                 //Creation du recordset sur l 'enregistrement à supprimer
@@ -107,7 +106,7 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
             {
                 this.btnOK.Text = "Enregistrer";
 
-                if (eTypeTrt == Interface_graphique.Interface_generique.eRetourTrt.MiseAJour)
+                if (eTypeTrt == ISaisie.eRetourTrt.MiseAJour)
                 {
                     DataRow r = oTrt.ChgtMAJ(sConnOut, _NomFic, _NumEnr);
                     RemplirTextBoxes(r);
@@ -308,14 +307,14 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
                 string[] sNomsChamps = oTrt.RecupListNomChamps(this._dtFormat, 6);
                 switch (_TypeTrt)
                 {
-                    case Interface_graphique.Interface_generique.eRetourTrt.Nouveau:
+                    case ISaisie.eRetourTrt.Nouveau:
                         // Validation and the uniqueness test run before the write. If either
                         // throws, nothing is written.
                         oFmt.SaisieValide(_PathApp, sFileFormat, Concat());
                         oMet.TestUnicite(sConnOut, sNomTableVerif, sNomChampVerif, _NomFic, sCleReferentielTypeFICHSUP, sWhere, _NumEnr);
                         oTrt.InsertEnrInBDD(sConnOut, _NomFic, sNomsChamps, sElemValue);
                         break;
-                    case Interface_graphique.Interface_generique.eRetourTrt.MiseAJour:
+                    case ISaisie.eRetourTrt.MiseAJour:
                         oFmt.SaisieValide(_PathApp, sFileFormat, Concat());
                         oMet.TestUnicite(sConnOut, sNomTableVerif, sNomChampVerif, _NomFic, sCleReferentielTypeFICHSUP, sWhere, _NumEnr);
                         // This check comes after validation and the uniqueness test, so those run
@@ -327,7 +326,7 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
                         oTrt.UpdateEnrInBDD(sConnOut, _NomFic, sNomsChamps, sElemValue, _NomKey, _NumEnr);
                         oTrt.UpdateEnrInBDD(sConnOut, _NomFic, sNomsChamps, sElemValue, _NomKey, _NumEnr);
                         break;
-                    case Interface_graphique.Interface_generique.eRetourTrt.Suppression:
+                    case ISaisie.eRetourTrt.Suppression:
                         DialogResult rc = MessageBox.Show("Etes-vous sur de vouloir supprimer cet enregistrement?",
                                                        "",
                                                        MessageBoxButtons.YesNo,

@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace FICHSUP.Tests
+{
+	/// <summary>
+	/// Pilotage des fenêtres modales ouvertes par une action : chaque boîte de message est fermée
+	/// (réponse Oui) et son texte relevé, chaque autre fenêtre est passée à la réponse suivante puis
+	/// fermée si elle est restée ouverte
+	/// </summary>
+	internal static class Ecrans
+	{
+		public static List<string> Piloter(Action action, params Action<Form>[] tReponses)
+		{
+			List<string> lMessages = new List<string>();
+			Queue<Action<Form>> qReponses = new Queue<Action<Form>>(tReponses);
+			HashSet<Form> hsVues = new HashSet<Form>();
+			foreach (Form f in Application.OpenForms)
+				hsVues.Add(f);
+			Timer timer = new Timer { Interval = 50 };
+			timer.Tick += delegate
+			{
+				foreach (Form f in new List<Form>(EnumererFenetres()))
+				{
+					if (hsVues.Contains(f) || !f.Visible)
+						continue;
+					hsVues.Add(f);
+					if (f.GetType().Name == "MessageBoxForm")
+					{
+						lMessages.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
+						f.DialogResult = f.GetType().GetField("msgbox_buttons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f).ToString().StartsWith("YesNo") ? DialogResult.Yes : DialogResult.OK;
+					}
+					else
+					{
+						// hors du Tick : les boîtes de message ouvertes par la réponse sont alors traitées
+						Action<Form> reponse = qReponses.Dequeue();
+						Form fenetre = f;
+						f.BeginInvoke((MethodInvoker)delegate
+						{
+							reponse(fenetre);
+							if (fenetre.Visible)
+								fenetre.DialogResult = DialogResult.Cancel;
+						});
+					}
+				}
+			};
+			timer.Start();
+			try
+			{
+				action();
+			}
+			finally
+			{
+				timer.Stop();
+			}
+			Assert.Empty(qReponses);
+			return lMessages;
+		}
+
+		private static IEnumerable<Form> EnumererFenetres()
+		{
+			foreach (Form f in Application.OpenForms)
+				yield return f;
+		}
+
+		/// <summary>
+		/// Contrôle d'une fenêtre par son nom
+		/// </summary>
+		public static T Ctrl<T>(Control c, string sNom) where T : Control
+		{
+			return (T)c.Controls.Find(sNom, true)[0];
+		}
+
+		/// <summary>
+		/// Remplit les champs "nom=valeur" (zone de texte ou valeur de liste) et clique sur btnOK
+		/// </summary>
+		public static Action<Form> Saisir(params string[] tChamps)
+		{
+			return delegate (Form f)
+			{
+				foreach (string sChamp in tChamps)
+				{
+					string[] t = sChamp.Split(new[] { '=' }, 2);
+					Control c = Ctrl<Control>(f, t[0]);
+					if (c is ComboBox)
+						((ComboBox)c).SelectedValue = t[1];
+					else
+						c.Text = t[1];
+				}
+				Ctrl<Button>(f, "btnOK").PerformClick();
+			};
+		}
+
+		public static void Cliquer(Control c)
+		{
+			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
+		}
+	}
+}

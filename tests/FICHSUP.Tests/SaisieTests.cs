@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using FICHSUP.BDD;
+using FICHSUP_T2A7.Interface_graphique;
+using QUATEVIA.API.PP.UTILS.BD;
+using Xunit;
+
+namespace FICHSUP.Tests
+{
+	/// <summary>
+	/// Ecran de saisie ISaisie et fenêtres de saisie des types de fichiers
+	/// </summary>
+	public class SaisieTests
+	{
+		public SaisieTests()
+		{
+			BaseLivree.Reinitialiser();
+		}
+
+		internal static DataTable Table(string sTable)
+		{
+			return new AccesBD(BaseLivree.ConnectionString).doREQ_SEL_DT("SELECT * FROM " + sTable + " ORDER BY NOBS", sTable);
+		}
+
+		/// <summary>
+		/// Valeurs des champs saisis (après FINESS, type, année, période) de chaque ligne
+		/// </summary>
+		internal static string[] Lignes(string sTable)
+		{
+			return Table(sTable).Rows.Cast<DataRow>().Select(r => r["PERIODE"] + ":" + string.Join("|", r.ItemArray.Skip(5))).ToArray();
+		}
+
+		/// <summary>
+		/// Ouvre l'écran du type, clique sur un de ses boutons et répond aux fenêtres ouvertes
+		/// </summary>
+		internal static List<string> Ecran(string sType, string sBouton, params Action<Form>[] tReponses)
+		{
+			ISaisie ecran = ISaisie.CreerFenSaisie(sType);
+			ecran.Show();
+			try
+			{
+				return Ecrans.Piloter(() => Ecrans.Ctrl<Button>(ecran, sBouton).PerformClick(), tReponses);
+			}
+			finally
+			{
+				ecran.Close();
+			}
+		}
+
+		[Theory]
+		[InlineData("atu", "txtFinGeo=310000002;cmbTypeAutorisation=ATU2;tbxNbPassagesTot=120;tbxNbHospit=15", "310000002|ATU2|120|15")]
+		[InlineData("ald", "cmbCodePrestation=D12;txtNbreActPH=4;txtNbTot=30", "D12|4|30")]
+		[InlineData("ivg", "cmbCodePrestationIVG=IVM;tbxNbrePrestationIVG=7", "IVM|7")]
+		[InlineData("cnx", "cmbCodePrestation=CS;txtNbreActPH=11;txtNbTot=250", "CS|11|250")]
+		[InlineData("urg", "cmbCodePrestation=K;txtNbTot=42", "K|42")]
+		public void EnregistrementSaisiStockeEtListe(string sType, string sChamps, string sAttendu)
+		{
+			Assert.Empty(Ecran(sType, "btnNew", Ecrans.Saisir(sChamps.Split(';'))));
+
+			Assert.Equal(new[] { "03:" + sAttendu }, Lignes(sType));
+			DataRow r = Table(sType).Rows[0];
+			Assert.Equal(new object[] { "310000001", sType, "2026" }, new[] { r["FINESS"], r["TYPFIC"], r["ANNEE"] });
+		}
+
+		[Fact]
+		public void EnregistrementModifiePuisSupprime()
+		{
+			Ecran("ivg", "btnNew", Ecrans.Saisir("cmbCodePrestationIVG=IVG", "tbxNbrePrestationIVG=7"));
+			Ecran("ivg", "btnNew", Ecrans.Saisir("cmbCodePrestationIVG=IVM", "tbxNbrePrestationIVG=3"));
+
+			// la grille est triée par numéro décroissant : la ligne courante est la dernière saisie
+			Ecran("ivg", "btnUpdate", delegate (Form f)
+			{
+				Assert.Equal("3", Ecrans.Ctrl<TextBox>(f, "tbxNbrePrestationIVG").Text);
+				Ecrans.Saisir("tbxNbrePrestationIVG=9")(f);
+			});
+			Assert.Equal(new[] { "03:IVG|7", "03:IVM|9" }, Lignes("ivg"));
+
+			Assert.Single(Ecran("ivg", "btnDelete"));
+			Assert.Equal(new[] { "03:IVG|7" }, Lignes("ivg"));
+		}
+
+		[Fact]
+		public void EnregistrementHorsFormatRefuseAvecLeMessageDuControle()
+		{
+			List<string> lMessages = Ecran("cnx", "btnNew", Ecrans.Saisir("cmbCodePrestation=C", "txtNbreActPH=12a", "txtNbTot=3"));
+
+			Assert.Contains("NBLIB", Assert.Single(lMessages));
+			Assert.Empty(Lignes("cnx"));
+		}
+
+		[Fact]
+		public void DoublonDeCleRefuse()
+		{
+			Ecran("atu", "btnNew", Ecrans.Saisir("txtFinGeo=310000002", "cmbTypeAutorisation=ATU1", "tbxNbPassagesTot=1", "tbxNbHospit=1"));
+			List<string> lMessages = Ecran("atu", "btnNew", Ecrans.Saisir("txtFinGeo=310000002", "cmbTypeAutorisation=ATU1", "tbxNbPassagesTot=2", "tbxNbHospit=2"));
+
+			Assert.Contains("Un enregistrement est déjà saisi pour cette lettre-clé et cet établissement.", Assert.Single(lMessages));
+			Assert.Equal(new[] { "03:310000002|ATU1|1|1" }, Lignes("atu"));
+			// même type d'autorisation pour un autre établissement géographique
+			Ecran("atu", "btnNew", Ecrans.Saisir("txtFinGeo=310000003", "cmbTypeAutorisation=ATU1", "tbxNbPassagesTot=2", "tbxNbHospit=2"));
+			Assert.Equal(2, Lignes("atu").Length);
+		}
+
+		[Fact]
+		public void EnregistrementsDuMoisPrecedentReportes()
+		{
+			DatabaseProcessor oBD = new DatabaseProcessor();
+			string[] tChamps = { "FINESS", "TYPFIC", "ANNEE", "PERIODE", "CODEPREST", "NBLIB", "NBHORSLIB" };
+			oBD.InsertEnrInBDD(BaseLivree.ConnectionString, "cnx", tChamps, new[] { "310000001", "cnx", "2026", "02", "C", "1", "2" });
+			oBD.InsertEnrInBDD(BaseLivree.ConnectionString, "cnx", tChamps, new[] { "310000001", "cnx", "2026", "02", "CS", "3", "4" });
+			oBD.InsertEnrInBDD(BaseLivree.ConnectionString, "cnx", tChamps, new[] { "310000001", "cnx", "2026", "03", "CS", "5", "6" });
+			oBD.InsertEnrInBDD(BaseLivree.ConnectionString, "cnx", tChamps, new[] { "310000002", "cnx", "2026", "02", "K", "7", "8" });
+
+			ISaisie.CreerFenSaisie("cnx").Dispose();
+
+			Assert.Equal(new[] { "02:C|1|2", "02:CS|3|4", "03:CS|5|6", "02:K|7|8", "03:C|1|2" }, Lignes("cnx"));
+			ISaisie.CreerFenSaisie("cnx").Dispose();
+			Assert.Equal(5, Lignes("cnx").Length);
+		}
+	}
+}
