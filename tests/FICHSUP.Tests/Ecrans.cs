@@ -16,6 +16,7 @@ namespace FICHSUP.Tests
 		public static List<string> Piloter(Action action, params Action<Form>[] tReponses)
 		{
 			List<string> lMessages = new List<string>();
+			List<Exception> lErreurs = new List<Exception>();
 			Queue<Action<Form>> qReponses = new Queue<Action<Form>>(tReponses);
 			HashSet<Form> hsVues = new HashSet<Form>();
 			foreach (Form f in Application.OpenForms)
@@ -40,8 +41,15 @@ namespace FICHSUP.Tests
 						Form fenetre = f;
 						f.BeginInvoke((MethodInvoker)delegate
 						{
-							reponse(fenetre);
-							if (fenetre.Visible)
+							try
+							{
+								reponse(fenetre);
+							}
+							catch (Exception e)
+							{
+								lErreurs.Add(e);
+							}
+							if (fenetre.Visible && fenetre.DialogResult == DialogResult.None)
 								fenetre.DialogResult = DialogResult.Cancel;
 						});
 					}
@@ -56,6 +64,8 @@ namespace FICHSUP.Tests
 			{
 				timer.Stop();
 			}
+			if (lErreurs.Count > 0)
+				throw new AggregateException("Réponse en échec", lErreurs);
 			Assert.Empty(qReponses);
 			return lMessages;
 		}
@@ -97,6 +107,14 @@ namespace FICHSUP.Tests
 		public static void Cliquer(Control c)
 		{
 			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
+		}
+
+		/// <summary>
+		/// Sortie du contrôle (événement Leave)
+		/// </summary>
+		public static void Quitter(Control c)
+		{
+			typeof(Control).GetMethod("OnLeave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
 		}
 	}
 }

@@ -56,6 +56,11 @@ namespace FICHSUP.Tests
 		[InlineData("ivg", "cmbCodePrestationIVG=IVM;tbxNbrePrestationIVG=7", "IVM|7")]
 		[InlineData("cnx", "cmbCodePrestation=CS;txtNbreActPH=11;txtNbTot=250", "CS|11|250")]
 		[InlineData("urg", "cmbCodePrestation=K;txtNbTot=42", "K|42")]
+		[InlineData("exc", "txtCodeActe=DEQP0030;txtActivite=2;txtNbreActPH=2;txtNbTot=5", "DEQP00302|2|5")]
+		[InlineData("urc", "txtCodeActe=ACQK0010;txtNbTot=3", "ACQK00101|3")]
+		[InlineData("dmi", "cmbCodeProthese=3104018;tbxMontantsProthese1=1250;tbxMontantsProtheseMil1=5;tbxNbProthese1=2", "3104018|1250500|2000")]
+		[InlineData("mon", "cmbCodeMedicament=9235426;txtPxMoy=12;txtPxMoyMil=345;txtDernierPxAch=11;txtDernierPxAchMil=9;txtNbTot=100;txtNbTherap=0", "9235426|12345|11900|100000|0")]
+		[InlineData("ftn", "txtFinessAuto=310000009;cmbTypMateriel=IRM;txtValFTN=150;txtValFTNCent=5;txtValFTR=80;txtValFTRCent=25;txtNbFTN=3;txtNbFTR=1", "310000009|IRM|15050|8025|3|1")]
 		public void EnregistrementSaisiStockeEtListe(string sType, string sChamps, string sAttendu)
 		{
 			Assert.Empty(Ecran(sType, "btnNew", Ecrans.Saisir(sChamps.Split(';'))));
@@ -81,6 +86,50 @@ namespace FICHSUP.Tests
 
 			Assert.Single(Ecran("ivg", "btnDelete"));
 			Assert.Equal(new[] { "03:IVG|7" }, Lignes("ivg"));
+		}
+
+		[Fact]
+		public void MontantsRedecoupesEtPeriodeAnterieureNonModifiable()
+		{
+			Ecran("dmi", "btnNew", Ecrans.Saisir("cmbCodeProthese=3104018", "tbxMontantsProthese1=1250", "tbxMontantsProtheseMil1=5", "tbxNbProthese1=2"));
+			List<string> lMessages = Ecran("dmi", "btnUpdate", delegate (Form f)
+			{
+				Assert.Equal(new[] { "1250", "500", "2", "000" }, new[] { "tbxMontantsProthese1", "tbxMontantsProtheseMil1", "tbxNbProthese1", "tbxNbProtheseMil1" }.Select(n => Ecrans.Ctrl<TextBox>(f, n).Text));
+				// une partie décimale vide est acceptée, une valeur non numérique effacée
+				TextBox tbxMil = Ecrans.Ctrl<TextBox>(f, "tbxNbProtheseMil1");
+				tbxMil.Text = "";
+				Ecrans.Quitter(tbxMil);
+				tbxMil.Text = "ab";
+				Ecrans.Quitter(tbxMil);
+				Assert.Equal("", tbxMil.Text);
+				Ecrans.Saisir("tbxMontantsProtheseMil1=75", "tbxNbProtheseMil1=5")(f);
+			});
+			Assert.Equal(new[] { "Vous ne devez saisir que des chiffres" }, lMessages);
+			Assert.Equal(new[] { "03:3104018|1250750|2500" }, Lignes("dmi"));
+
+			// dmi liste toutes les périodes de l'année, mais seule la période en cours se modifie
+			new DatabaseProcessor().InsertEnrInBDD(BaseLivree.ConnectionString, "dmi", new[] { "FINESS", "TYPFIC", "ANNEE", "PERIODE", "CODEPROT", "PRIXMOYEN", "NBLPPPOSES" }, new[] { "310000001", "dmi", "2026", "02", "3117625", "1000", "1000" });
+			Assert.Contains("Vous ne pouvez modifier", Assert.Single(Ecran("dmi", "btnUpdate")));
+			Assert.Equal(2, ((DataTable)Ecrans.Ctrl<DataGrid>(ISaisie.CreerFenSaisie("dmi"), "dataGrid1").DataSource).Rows.Count);
+		}
+
+		[Fact]
+		public void CodeCCAMTrouveParUnePartieDeSonLibelle()
+		{
+			Ecran("exc", "btnNew", delegate (Form f)
+			{
+				Ecrans.Ctrl<Button>(f, "btnRech").PerformClick();
+				Assert.Equal("DEQP0030", Ecrans.Ctrl<TextBox>(f, "txtCodeActe").Text);
+				Assert.Equal("Electrocardiographie", Ecrans.Ctrl<Label>(f, "lblLib").Text);
+				Ecrans.Saisir("txtNbreActPH=1", "txtNbTot=1")(f);
+			}, delegate (Form rech)
+			{
+				Ecrans.Ctrl<TextBox>(rech, "txtLib").Text = "cardio";
+				Ecrans.Ctrl<Button>(rech, "btnRech").PerformClick();
+				Assert.Equal("1 occurence(s) trouvée(s)", Ecrans.Ctrl<Label>(rech, "lblOccurTrouvees").Text);
+				Ecrans.Ctrl<Button>(rech, "btnOK").PerformClick();
+			});
+			Assert.Equal(new[] { "03:DEQP00301|1|1" }, Lignes("exc"));
 		}
 
 		[Fact]

@@ -15,7 +15,7 @@ namespace FICHSUP.metier
 		#region Méthodes Publiques
 
         /// <summary>
-        /// Retourne true si chaîne de caractère est bien un entier, déclenche une exeception si la valeur n'est pas un int
+        /// Retourne true si chaîne de caractère est bien un entier, false sinon
         /// </summary>
         /// <param name="Valeur">string</param>
 		public bool IsInteger(string Valeur)
@@ -26,9 +26,9 @@ namespace FICHSUP.metier
 				Convert.ToInt64(Valeur);
 				return true;
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
-				throw new Exception("La valeur " + Valeur + " n'est pas un entier : " + e.Message);
+				return false;
 			}
 		}
 

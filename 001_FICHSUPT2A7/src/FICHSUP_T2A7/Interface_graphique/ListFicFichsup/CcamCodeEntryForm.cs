@@ -448,6 +448,7 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 				}
 				//Par défaut activité à 1
 				if (txtActivite.Text.Trim()=="") txtActivite.Text="1";
+				strNewVal[0] = (this.txtCodeActe.Text + this.txtActivite.Text).PadRight(9);
 							
 				strNewCle=RecupChamp();
 				

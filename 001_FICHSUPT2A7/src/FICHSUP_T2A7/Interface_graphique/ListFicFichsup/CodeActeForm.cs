@@ -408,9 +408,6 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			AccesBD oAccesBD = new AccesBD(sChaineConnexion);
 			string sChemFmt = _PathApp+ConfigurationSettings.AppSettings[_TypeFic];
 			string[] sValChamps;
-			// Read before the default activity "1" is filled in further down. If activity is
-			// empty, this key is the 8-character code padded with a trailing space rather than
-			// ending in "1".
 			string sValCle = txtCodeActe.Text + txtActivite.Text;
 			string[] sNomChampCleUnic = new string[]{sValCle.PadRight(9)};//si champ multiple le remplir avec d'autre noms
 			string[] sNomFicCleUnic = new string[]{"CODECCAM"};
@@ -431,6 +428,7 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 				//rajoute un 1 par défaut
 				if(txtActivite.Text.Trim() == "")
 					txtActivite.Text = "1";
+				sNomChampCleUnic[0] = (txtCodeActe.Text + txtActivite.Text).PadRight(9);
 
 				//*****************************************
 				sValChamps = RecupChamp();
