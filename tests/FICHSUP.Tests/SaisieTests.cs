@@ -60,6 +60,10 @@ namespace FICHSUP.Tests
 		[InlineData("urc", "txtCodeActe=ACQK0010;txtNbTot=3", "ACQK00101|3")]
 		[InlineData("dmi", "cmbCodeProthese=3104018;tbxMontantsProthese1=1250;tbxMontantsProtheseMil1=5;tbxNbProthese1=2", "3104018|1250500|2000")]
 		[InlineData("mon", "cmbCodeMedicament=9235426;txtPxMoy=12;txtPxMoyMil=345;txtDernierPxAch=11;txtDernierPxAchMil=9;txtNbTot=100;txtNbTherap=0", "9235426|12345|11900|100000|0")]
+		[InlineData("mae", "txtCE=1234;txtCECent=5", "123450")]
+		[InlineData("mau", "txtUrg=99", "9900")]
+		[InlineData("ffm", "txtNbTot=125", "125")]
+		[InlineData("seh", "txtSE1=1;txtSE2=2;txtSE3=3", "1|2|3")]
 		[InlineData("ftn", "txtFinessAuto=310000009;cmbTypMateriel=IRM;txtValFTN=150;txtValFTNCent=5;txtValFTR=80;txtValFTRCent=25;txtNbFTN=3;txtNbFTR=1", "310000009|IRM|15050|8025|3|1")]
 		public void EnregistrementSaisiStockeEtListe(string sType, string sChamps, string sAttendu)
 		{
@@ -130,6 +134,21 @@ namespace FICHSUP.Tests
 				Ecrans.Ctrl<Button>(rech, "btnOK").PerformClick();
 			});
 			Assert.Equal(new[] { "03:DEQP00301|1|1" }, Lignes("exc"));
+		}
+
+		[Fact]
+		public void UnSeulEnregistrementParPeriode()
+		{
+			Ecran("seh", "btnNew", Ecrans.Saisir("txtSE1=1", "txtSE2=2", "txtSE3=3"));
+			List<string> lMessages = Ecran("seh", "btnNew", delegate (Form f)
+			{
+				Ecrans.Saisir("txtSE1=4", "txtSE2=5", "txtSE3=6")(f);
+				// refusé : la fenêtre reste ouverte pour corriger la saisie
+				Assert.Equal(DialogResult.None, f.DialogResult);
+			});
+
+			Assert.Contains("Un seul enregistrement doit être saisi pour ce fichier.", Assert.Single(lMessages));
+			Assert.Equal(new[] { "03:1|2|3" }, Lignes("seh"));
 		}
 
 		[Fact]

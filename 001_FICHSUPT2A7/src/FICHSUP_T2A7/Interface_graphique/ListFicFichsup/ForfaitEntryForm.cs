@@ -176,7 +176,6 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			// 
 			// btnOK
 			// 
-			this.btnOK.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.btnOK.Location = new System.Drawing.Point(16, 168);
 			this.btnOK.Name = "btnOK";
 			this.btnOK.Size = new System.Drawing.Size(88, 29);

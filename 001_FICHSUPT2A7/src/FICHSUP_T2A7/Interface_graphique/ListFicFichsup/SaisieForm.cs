@@ -160,7 +160,6 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
             // 
             // btnOK
             // 
-            this.btnOK.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.btnOK.Location = new System.Drawing.Point(16, 104);
             this.btnOK.Name = "btnOK";
             this.btnOK.Size = new System.Drawing.Size(88, 29);
@@ -337,16 +336,14 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
                         }
                         else
                         {
-                            // Declining the confirmation leaves the dialog result as Cancel, which
-                            // the button sets, so the caller sees no change.
+                            // Declining the confirmation leaves the dialog open.
                             return;
                         }
                         break;
                     default:
                         throw new Exception("Erreur dans le choix des traitements");
                 }
-                // Only a completed operation sets OK. Otherwise the Cancel result from the button
-                // remains, even after an error.
+                // Only a completed operation sets OK; after an error the dialog stays open.
                 DialogResult = DialogResult.OK;
             }
             catch (Exception ex)
