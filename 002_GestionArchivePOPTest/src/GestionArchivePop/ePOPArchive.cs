@@ -418,8 +418,7 @@ commentaire = value;
 			{
 				if (File.Exists(sElemCrt) == false)
 				{
-					// Returns without calling Delete, so temp files from this call may be left
-					// behind.
+					tmpOnErrSupp.Delete();
 					return false;
 				}
 				
@@ -796,6 +795,7 @@ commentaire = value;
             {
                 Directory.Delete(sRepertoireEnvoi + "tmp\\", true);
             }
+            tmpOnErrSupp.Delete();
         }
 		
 		return true;
