@@ -9,7 +9,7 @@ namespace FICHSUP.Tests
 	/// <summary>
 	/// Pilotage des fenêtres modales ouvertes par une action : chaque boîte de message est fermée
 	/// (réponse Oui) et son texte relevé, chaque autre fenêtre est passée à la réponse suivante puis
-	/// fermée si elle est restée ouverte
+	/// fermée si elle est restée ouverte (au-delà des réponses, les fenêtres sont laissées)
 	/// </summary>
 	internal static class Ecrans
 	{
@@ -34,7 +34,7 @@ namespace FICHSUP.Tests
 						lMessages.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
 						f.DialogResult = f.GetType().GetField("msgbox_buttons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f).ToString().StartsWith("YesNo") ? DialogResult.Yes : DialogResult.OK;
 					}
-					else
+					else if (qReponses.Count > 0)
 					{
 						// hors du Tick : les boîtes de message ouvertes par la réponse sont alors traitées
 						Action<Form> reponse = qReponses.Dequeue();
