@@ -15,6 +15,12 @@ namespace FICHSUP.Tests
 	{
 		public static List<string> Piloter(Action action, params Action<Form>[] tReponses)
 		{
+			return Piloter(action, DialogResult.Yes, tReponses);
+		}
+
+		/// <param name="drOuiNon">réponse aux boîtes de message Oui/Non</param>
+		public static List<string> Piloter(Action action, DialogResult drOuiNon, params Action<Form>[] tReponses)
+		{
 			List<string> lMessages = new List<string>();
 			List<Exception> lErreurs = new List<Exception>();
 			Queue<Action<Form>> qReponses = new Queue<Action<Form>>(tReponses);
@@ -32,7 +38,7 @@ namespace FICHSUP.Tests
 					if (f.GetType().Name == "MessageBoxForm")
 					{
 						lMessages.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
-						f.DialogResult = f.GetType().GetField("msgbox_buttons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f).ToString().StartsWith("YesNo") ? DialogResult.Yes : DialogResult.OK;
+						f.DialogResult = f.GetType().GetField("msgbox_buttons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f).ToString().StartsWith("YesNo") ? drOuiNon : DialogResult.OK;
 					}
 					else if (qReponses.Count > 0)
 					{

@@ -227,8 +227,7 @@ namespace FICHSUP.Fichiers
             for (i = 0; i < nblig; i++)
             {
                 DataRow dtRow = DT.Rows[i];
-                // Columns before posdeb are skipped, and tTailles is indexed relative to posdeb
-                // for string columns.
+                // Columns before posdeb are skipped, and tTailles is indexed relative to posdeb.
                 for (int j = posdeb; j < DT.Columns.Count; j++)//pour tous les enregistrements 
                 {
                     if (DT.Columns[j].DataType.FullName == "System.String")// chaine de caractères
@@ -248,9 +247,7 @@ namespace FICHSUP.Fichiers
                         }
                         else //pour les autres éléments entiers
                         {
-                            // Other integer columns index tTailles by the absolute column number,
-                            // not j - posdeb.
-                            ligne += dtRow[j].ToString().PadLeft(tTailles[j]);
+                            ligne += dtRow[j].ToString().PadLeft(tTailles[j - posdeb]);
                         }
                     }
                     else

@@ -1,6 +1,6 @@
 -- Schéma de la base FICHSUP (fichsup.mdb), créée à la première ouverture
 CREATE TABLE Config (FINESS TEXT, Periode TEXT, Annee TEXT, STC TEXT, ListFicSTC TEXT, ListFicNonSTC TEXT, PathEpop TEXT);
-INSERT INTO Config VALUES ('310000001', '03', '2026', '1', 'urg;cnx;urc;exc;mau;mae;atu;ftn;ffm;ivg;dmi;mon;seh;ald', 'urg;cnx;urc;exc;mau;mae;atu;ftn;ffm;ivg;dmi;mon;seh;ald', '');
+INSERT INTO Config VALUES ('310000001', '03', '2026', '1', 'urg;cnx;urc;exc;mau;mae;atu;ftn;ffm;ivg;dmi;mon;seh;ald', 'urg;cnx;urc;exc;mau;mae;atu;ftn;ffm;ivg;dmi;mon;seh;ald', 'C:\e-POP\');
 CREATE TABLE atu (NOBS INTEGER PRIMARY KEY AUTOINCREMENT, FINESS TEXT, TYPFIC TEXT, ANNEE TEXT, PERIODE TEXT, FINESSGEO TEXT, TYPAUTO TEXT, NBPASSAGES INTEGER, NBHOSPIT INTEGER);
 CREATE TABLE cnx (NOBS INTEGER PRIMARY KEY AUTOINCREMENT, FINESS TEXT, TYPFIC TEXT, ANNEE TEXT, PERIODE TEXT, CODEPREST TEXT, NBLIB INTEGER, NBHORSLIB INTEGER);
 CREATE TABLE ald (NOBS INTEGER PRIMARY KEY AUTOINCREMENT, FINESS TEXT, TYPFIC TEXT, ANNEE TEXT, PERIODE TEXT, CODEPREST TEXT, NBLIB INTEGER, NBHORSLIB INTEGER);
