@@ -19,13 +19,11 @@ namespace FICHSUP.Tests
 		}
 
 		/// <summary>
-		/// Table REF des périodes et années, chargée comme au démarrage de l'application
+		/// Tables de référence (ref_*, REF) chargées par le démarrage de l'application
 		/// </summary>
-		public static void ChargerREF()
+		public static void ChargerReferences()
 		{
-			File.WriteAllText(Dossier + "/sys/ref/schema.ini", "[REF.txt]\nColNameHeader=False\nFormat=Delimited(;)\ncol1=CODE Text Width 10\ncol2=LIBELLE Text Width 50\ncol3=TYPE Text Width 10\n");
-			new QUATEVIA.API.PP.UTILS.BD.AccesBD(ConnectionString).ImporterFichier(Dossier + @"\sys\ref\REF.txt", "REF", 1);
-			File.Delete(Dossier + "/sys/ref/schema.ini");
+			new FICHSUP_T2A7.MenuPrincipal().Dispose();
 		}
 	}
 }

@@ -23,8 +23,7 @@ namespace FICHSUP.Tests
 		public ExportTests()
 		{
 			BaseLivree.Reinitialiser();
-			BaseLivree.ChargerREF();
-			new QUATEVIA.API.FICHSUP.RefFichSup { ConnectionString = BaseLivree.ConnectionString, ReferencesDir = BaseLivree.Dossier + @"\sys\ref" }.LoadRefs();
+			BaseLivree.ChargerReferences();
 			Directory.CreateDirectory(_Dossier);
 			if (Directory.Exists(BaseLivree.Dossier + "/sauvegarde"))
 				Directory.Delete(BaseLivree.Dossier + "/sauvegarde", true);
@@ -87,6 +86,7 @@ namespace FICHSUP.Tests
 			Exporter("quateviaButtonExportTxt");
 
 			string[] tLignes = File.ReadAllLines(Path.Combine(_Dossier, "310000001.2026.03.cnx-ngap.txt"));
+			Assert.Equal((byte)'3', File.ReadAllBytes(Path.Combine(_Dossier, "310000001.2026.03.cnx-ngap.txt"))[0]);
 			Assert.Equal(new[] { "310000001cnx202603" + "C".PadRight(9) + "12".PadLeft(10) + "345".PadLeft(10), "310000001cnx202603" + "K".PadRight(9) + "1".PadLeft(10) + "0".PadLeft(10) }, tLignes.OrderBy(s => s));
 			string sRapport = File.ReadAllText(BaseLivree.Dossier + "/log/fichsup.log");
 			Assert.Contains("Les codes suivants ne sont pas autorisés pour la période (03)", sRapport);

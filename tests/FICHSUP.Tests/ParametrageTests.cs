@@ -14,7 +14,7 @@ namespace FICHSUP.Tests
 		public ParametrageTests()
 		{
 			BaseLivree.Reinitialiser();
-			BaseLivree.ChargerREF();
+			BaseLivree.ChargerReferences();
 		}
 
 		private static string[] Config()

@@ -559,6 +559,7 @@ namespace FICHSUP_T2A7
             // 
             // S_aldN
             // 
+            this.S_aldN.Click += new System.EventHandler(this.S_aldN_Click);
             this.S_aldN.Index = 13;
             this.S_aldN.Text = "ald (Alternatives à la dialyse)";
             // 
@@ -836,11 +837,10 @@ namespace FICHSUP_T2A7
             try
             {
                 this.Cursor = Cursors.WaitCursor;
-                FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP.Frmald Form = new FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP.Frmald();
+                Interface_graphique.ISaisie Form = Interface_graphique.ISaisie.CreerFenSaisie("ald");
 
                 Form.MdiParent = this;
                 Form.Text = "Alternatives à la dialyse";
-                Form.quateviaLabTitre.Text = "Alternatives à la dialyse";
                 Form.Show();
             }
             catch (Exception ex)
@@ -1055,11 +1055,10 @@ namespace FICHSUP_T2A7
 			{
 				this.Cursor = Cursors.WaitCursor;
 
-				Interfaces_graphiques.NewFICHSUP.Frmatu Form = new Interfaces_graphiques.NewFICHSUP.Frmatu();
+				Interface_graphique.ISaisie Form = Interface_graphique.ISaisie.CreerFenSaisie("atu");
 
 				Form.MdiParent = this;
 				Form.Text = "Activité urgences";
-                Form.quateviaLabTitre.Text = "Activité urgences";
                 Form.Show();
 			}
 			catch(Exception ex)
@@ -1078,11 +1077,10 @@ namespace FICHSUP_T2A7
 			{
 				this.Cursor = Cursors.WaitCursor;
 
-				Interfaces_graphiques.NewFICHSUP.DmiEntryForm Form = new Interfaces_graphiques.NewFICHSUP.DmiEntryForm();
+				Interface_graphique.ISaisie Form = Interface_graphique.ISaisie.CreerFenSaisie("dmi");
 
 				Form.MdiParent = this;
 				Form.Text = "Dispositifs médicaux implantables";
-                Form.quateviaLabTitre.Text = "Dispositifs médicaux implantables";
                 Form.Show();
 			}
 			catch(Exception ex)
@@ -1115,11 +1113,10 @@ namespace FICHSUP_T2A7
 			{
 				this.Cursor = Cursors.WaitCursor;
 
-				Interfaces_graphiques.NewFICHSUP.Frmivg Form = new Interfaces_graphiques.NewFICHSUP.Frmivg();
+				Interface_graphique.ISaisie Form = Interface_graphique.ISaisie.CreerFenSaisie("ivg");
 
 				Form.MdiParent = this;
 				Form.Text = "Interruption Volontaire de Grossesse";
-                Form.quateviaLabTitre.Text = "Interruption Volontaire de Grossesse";
                 Form.Show();
 			}
 			catch(Exception ex)
@@ -1138,11 +1135,10 @@ namespace FICHSUP_T2A7
 			{
 				this.Cursor = Cursors.WaitCursor;
 
-				Interfaces_graphiques.NewFICHSUP.Frmmon Form = new Interfaces_graphiques.NewFICHSUP.Frmmon();
+				Interface_graphique.ISaisie Form = Interface_graphique.ISaisie.CreerFenSaisie("mon");
 
 				Form.MdiParent = this;
 				Form.Text = "Molécules onéreuses";
-                Form.quateviaLabTitre.Text = "Molécules onéreuses";
                 Form.Show();
 			}
 			catch(Exception ex)
@@ -1166,11 +1162,10 @@ namespace FICHSUP_T2A7
 			{
 				this.Cursor = Cursors.WaitCursor;
 
-				Interfaces_graphiques.NewFICHSUP.FtnManagementForm Form = new Interfaces_graphiques.NewFICHSUP.FtnManagementForm();
+				Interface_graphique.ISaisie Form = Interface_graphique.ISaisie.CreerFenSaisie("ftn");
 
 				Form.MdiParent = this;
 				Form.Text = "Forfaits techniques";
-                Form.quateviaLabTitre.Text = "Forfaits techniques";
                 Form.Show();
 			}
 			catch(Exception ex)
@@ -1194,11 +1189,10 @@ namespace FICHSUP_T2A7
 			{
 				this.Cursor = Cursors.WaitCursor;
 
-				Interfaces_graphiques.NewFICHSUP.Frmcnx Form = new Interfaces_graphiques.NewFICHSUP.Frmcnx();
+				Interface_graphique.ISaisie Form = Interface_graphique.ISaisie.CreerFenSaisie("cnx");
 
 				Form.MdiParent = this;
 				Form.Text = "Actes externes hors urgences NGAP";
-                Form.quateviaLabTitre.Text = "Actes externes hors urgences NGAP";
                 Form.Show();
 			}
 			catch(Exception ex)
@@ -1223,11 +1217,10 @@ namespace FICHSUP_T2A7
 			{
 				this.Cursor = Cursors.WaitCursor;
 
-				Interfaces_graphiques.NewFICHSUP.Frmurg Form = new Interfaces_graphiques.NewFICHSUP.Frmurg();
+				Interface_graphique.ISaisie Form = Interface_graphique.ISaisie.CreerFenSaisie("urg");
 
 				Form.MdiParent = this;
 				Form.Text = "Actes externes urgences NGAP";
-                Form.quateviaLabTitre.Text = "Actes externes urgences NGAP";
 				Form.Show();
 			}
 			catch(Exception ex)
@@ -1251,11 +1244,10 @@ namespace FICHSUP_T2A7
 			{
 				this.Cursor = Cursors.WaitCursor;
 
-				Interfaces_graphiques.NewFICHSUP.Frmurc Form = new Interfaces_graphiques.NewFICHSUP.Frmurc();
+				Interface_graphique.ISaisie Form = Interface_graphique.ISaisie.CreerFenSaisie("urc");
 
 				Form.MdiParent = this;
 				Form.Text = "Actes externes urgences CCAM";
-                Form.quateviaLabTitre.Text = "Actes externes urgences CCAM";
 				Form.Show();
 			}
 			catch(Exception ex)
@@ -1279,11 +1271,10 @@ namespace FICHSUP_T2A7
 			{
 				this.Cursor = Cursors.WaitCursor;
 
-				Interfaces_graphiques.NewFICHSUP.Frmexc Form = new Interfaces_graphiques.NewFICHSUP.Frmexc();
+				Interface_graphique.ISaisie Form = Interface_graphique.ISaisie.CreerFenSaisie("exc");
 
 				Form.MdiParent = this;
 				Form.Text = "Actes externes Hors urgences CCAM";
-                Form.quateviaLabTitre.Text = "Actes externes Hors urgences CCAM";
 				Form.Show();
 			}
 			catch(Exception ex)
@@ -1307,11 +1298,10 @@ namespace FICHSUP_T2A7
 			{
 				this.Cursor = Cursors.WaitCursor;
 
-				Interfaces_graphiques.NewFICHSUP.Frmmae Form = new Interfaces_graphiques.NewFICHSUP.Frmmae();
+				Interface_graphique.ISaisie Form = Interface_graphique.ISaisie.CreerFenSaisie("mae");
 
 				Form.MdiParent = this;							
 				Form.Text = "Montants actes externes hors urgences CCAM";
-                Form.quateviaLabTitre.Text = "Montants actes externes hors urgences CCAM";
                 Form.Show();
 			}
 			catch(Exception ex)
@@ -1335,11 +1325,10 @@ namespace FICHSUP_T2A7
 			{
 				this.Cursor = Cursors.WaitCursor;
 
-				Interfaces_graphiques.NewFICHSUP.Frmmau Form = new Interfaces_graphiques.NewFICHSUP.Frmmau();
+				Interface_graphique.ISaisie Form = Interface_graphique.ISaisie.CreerFenSaisie("mau");
 
 				Form.MdiParent = this;
 				Form.Text = "Montants actes externes urgences CCAM";
-                Form.quateviaLabTitre.Text = "Montants actes externes urgences CCAM";
                 Form.Show();
 			}
 			catch(Exception ex)
@@ -1362,17 +1351,21 @@ namespace FICHSUP_T2A7
 			S_atu_Click(this, System.EventArgs.Empty);
 		}
 
+		private void S_aldN_Click(object sender, System.EventArgs e)
+		{
+			S_ald_Click(this, System.EventArgs.Empty);
+		}
+
 		private void S_seh_Click(object sender, System.EventArgs e)
 		{
 			try
 			{
 				this.Cursor = Cursors.WaitCursor;
 
-				Interfaces_graphiques.NewFICHSUP.Frmseh Form = new Interfaces_graphiques.NewFICHSUP.Frmseh();
+				Interface_graphique.ISaisie Form = Interface_graphique.ISaisie.CreerFenSaisie("seh");
 
 				Form.MdiParent = this;
 				Form.Text = "Forfaits sécurité et environnement hospitalier";
-                Form.quateviaLabTitre.Text = "Forfaits sécurité et environnement hospitalier";
 				Form.Show();
 			}
 			catch(Exception ex)
@@ -1396,11 +1389,10 @@ namespace FICHSUP_T2A7
 			{
 				this.Cursor = Cursors.WaitCursor;
 
-				Interfaces_graphiques.NewFICHSUP.Frmffm Form = new Interfaces_graphiques.NewFICHSUP.Frmffm();
+				Interface_graphique.ISaisie Form = Interface_graphique.ISaisie.CreerFenSaisie("ffm");
 
 				Form.MdiParent = this;
 				Form.Text = "Forfait petit matériel";
-                Form.quateviaLabTitre.Text = "Forfait petit matériel";
 				Form.Show();
 			}
 			catch(Exception ex)

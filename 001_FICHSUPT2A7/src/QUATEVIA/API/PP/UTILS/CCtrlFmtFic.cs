@@ -165,7 +165,8 @@ namespace QUATEVIA.API.PP.UTILS
 			iNbKO = 0;
 			string sTxtKo = "";
 			StreamReader sr = new StreamReader(sFicIn, System.Text.Encoding.Default);
-			StreamWriter sw = new StreamWriter(sFicOut, false, System.Text.Encoding.Default);
+			// lignes valides écrites telles quelles, sans marque d'ordre des octets
+			StreamWriter sw = new StreamWriter(sFicOut, false);
 			try
 			{
 				string sLigne;
