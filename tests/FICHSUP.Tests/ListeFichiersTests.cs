@@ -1,5 +1,8 @@
+﻿using System;
+using System.Linq;
 using System.Windows.Forms;
 using FICHSUP.BDD;
+using FICHSUP_T2A7;
 using FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP;
 using Xunit;
 
@@ -20,36 +23,67 @@ namespace FICHSUP.Tests
 			return (CheckedListBox)f.Controls["chklstFic"];
 		}
 
-		[Fact]
-		public void SelectionValideeRelueAuChargementSuivant()
+		private static MenuItem Element(MenuPrincipal f, string sMenu, string sDebut)
 		{
-			FrmListFichSTD f = new FrmListFichSTD();
-			f.Show();
-			Assert.Equal(14, Liste(f).CheckedItems.Count);
-			Ecrans.Cliquer(f.Controls["labDeselect"]);
-			Assert.Empty(Liste(f).CheckedItems);
-			Liste(f).SetItemChecked(Liste(f).Items.IndexOf("atu - Activité urgences"), true);
-			Liste(f).SetItemChecked(Liste(f).Items.IndexOf("mon - Molécules onéreuses"), true);
-			f.quateviaButtonValider.PerformClick();
+			return f.Menu.MenuItems.Cast<MenuItem>().Single(m => m.Text == sMenu).MenuItems.Cast<MenuItem>().Single(m => m.Text.StartsWith(sDebut));
+		}
 
+		/// <summary>
+		/// Coche les libellés donnés seulement, puis Valider
+		/// </summary>
+		private static Action<Form> Choisir(params string[] tLibelles)
+		{
+			return delegate (Form f)
+			{
+				Ecrans.Cliquer(f.Controls["labDeselect"]);
+				foreach (string sLibelle in tLibelles)
+					Liste(f).SetItemChecked(Liste(f).Items.IndexOf(sLibelle), true);
+				((Button)f.Controls.Find("quateviaButtonValider", true)[0]).PerformClick();
+			};
+		}
+
+		[Fact]
+		public void SelectionsSuccessivesDepuisLaFenetrePrincipale()
+		{
+			MenuPrincipal f = new MenuPrincipal();
+			f.Show();
+			Ecrans.Piloter(() => Element(f, "&Paramétrage", "&Saisie STC").PerformClick(), Choisir("atu - Activité urgences", "mon - Molécules onéreuses"));
+
+			Assert.True(f.Enabled);
 			Assert.Equal("atu;mon", new DatabaseProcessor().RechBDDParamByNom("ListFicSTC"));
+			Element(f, "Saisie STC", "mon").PerformClick();
+			Assert.Equal("Molécules onéreuses", Assert.Single(f.MdiChildren).Text);
+
+			Ecrans.Piloter(() => Element(f, "&Paramétrage", "&Saisie STC").PerformClick(), Choisir("ald - Alternatives à la dialyse"));
+			Assert.True(f.Enabled);
+			Assert.Equal("ald", new DatabaseProcessor().RechBDDParamByNom("ListFicSTC"));
+			Assert.True(Element(f, "Saisie STC", "ald").Visible);
+			Assert.False(Element(f, "Saisie STC", "mon").Visible);
+			Element(f, "Saisie STC", "ald").PerformClick();
+			Assert.Equal(2, f.MdiChildren.Length);
+
 			FrmListFichSTD f2 = new FrmListFichSTD();
 			f2.Show();
-			Assert.Equal(new object[] { "atu - Activité urgences", "mon - Molécules onéreuses" }, new System.Collections.ArrayList(Liste(f2).CheckedItems).ToArray());
+			Assert.Equal(new object[] { "ald - Alternatives à la dialyse" }, new System.Collections.ArrayList(Liste(f2).CheckedItems).ToArray());
 			f2.Close();
+			f.Close();
 		}
 
 		[Fact]
 		public void SelectionVideEnregistreUneListeVide()
 		{
-			FrmListFichNonSTD f = new FrmListFichNonSTD();
+			MenuPrincipal f = new MenuPrincipal();
 			f.Show();
-			Ecrans.Cliquer(f.Controls["labDeselect"]);
-			Ecrans.Cliquer(f.Controls["labSelect"]);
-			Assert.Equal(14, Liste(f).CheckedItems.Count);
-			Ecrans.Cliquer(f.Controls["labDeselect"]);
-			f.quateviaButtonValider.PerformClick();
+			Ecrans.Piloter(() => Element(f, "&Paramétrage", "Saisie &Non STC").PerformClick(), delegate (Form fListe)
+			{
+				Ecrans.Cliquer(fListe.Controls["labDeselect"]);
+				Ecrans.Cliquer(fListe.Controls["labSelect"]);
+				Assert.Equal(14, Liste(fListe).CheckedItems.Count);
+				Choisir()(fListe);
+			});
 
+			Assert.True(f.Enabled);
+			f.Close();
 			Assert.Equal("", new DatabaseProcessor().RechBDDParamByNom("ListFicNonSTC"));
 			Assert.Equal("urg;cnx;urc;exc;mau;mae;atu;ftn;ffm;ivg;dmi;mon;seh;ald", new DatabaseProcessor().RechBDDParamByNom("ListFicSTC"));
 			FrmListFichNonSTD f2 = new FrmListFichNonSTD();

@@ -167,7 +167,7 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
                 _U.SauvListFicCfg(nomFichierGenere, bSTC);
 
 				//fermeture de la fenêtre
-				this.Dispose();
+				this.Close();
 
 			}catch{
 				// The rethrow lets a save failure leave the dialog open and reach the caller

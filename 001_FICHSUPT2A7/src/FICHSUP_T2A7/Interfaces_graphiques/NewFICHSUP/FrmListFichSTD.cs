@@ -158,7 +158,7 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
                 _U.SauvListFicCfg(nomFichierGenere, bSTC);
 
                 //fermeture de la fenêtre
-                this.Dispose();
+                this.Close();
 
             }
             catch
