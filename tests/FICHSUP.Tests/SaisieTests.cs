@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -188,6 +188,39 @@ namespace FICHSUP.Tests
 			Assert.Equal(new[] { "02:C|1|2", "02:CS|3|4", "03:CS|5|6", "02:K|7|8", "03:C|1|2" }, Lignes("cnx"));
 			ISaisie.CreerFenSaisie("cnx").Dispose();
 			Assert.Equal(5, Lignes("cnx").Length);
+		}
+
+		private static Form OuvrirParLeMenu(FICHSUP_T2A7.MenuPrincipal f, string sType)
+		{
+			f.Menu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Saisie STC").MenuItems.Cast<MenuItem>().Single(m => m.Text.StartsWith(sType + " ")).PerformClick();
+			return f.ActiveMdiChild;
+		}
+
+		[Fact]
+		public void ToutFermerFermeToutesLesFenetresDeSaisie()
+		{
+			FICHSUP_T2A7.MenuPrincipal f = new FICHSUP_T2A7.MenuPrincipal();
+			f.Show();
+			OuvrirParLeMenu(f, "atu");
+			OuvrirParLeMenu(f, "ivg");
+			Ecrans.Ctrl<Button>(OuvrirParLeMenu(f, "mon"), "btnClose").PerformClick();
+			Assert.Equal(new[] { "Activité urgences", "Interruption Volontaire de Grossesse" }, f.MdiChildren.Select(e => e.Text).OrderBy(t => t));
+
+			Ecrans.Ctrl<Button>(f.MdiChildren.Single(e => e.Text.StartsWith("Interruption")), "btnToutFermer").PerformClick();
+			Assert.Empty(f.MdiChildren);
+			f.Close();
+		}
+
+		[Fact]
+		public void MiseAJourEtSuppressionSurListeVideRefusees()
+		{
+			FICHSUP_T2A7.MenuPrincipal f = new FICHSUP_T2A7.MenuPrincipal();
+			f.Show();
+			Form ecran = OuvrirParLeMenu(f, "atu");
+
+			Assert.Equal(new[] { "aucun enregistrement n'a été saisi" }, Ecrans.Piloter(() => Ecrans.Ctrl<Button>(ecran, "btnUpdate").PerformClick()));
+			Assert.Equal(new[] { "aucun enregistrement n'a été saisi" }, Ecrans.Piloter(() => Ecrans.Ctrl<Button>(ecran, "btnDelete").PerformClick()));
+			f.Close();
 		}
 	}
 }

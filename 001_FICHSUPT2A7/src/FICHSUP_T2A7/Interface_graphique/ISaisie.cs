@@ -346,8 +346,8 @@ namespace FICHSUP_T2A7.Interface_graphique
 			try
 			{
 				TypeTrt = eRetourTrt.MiseAJour;
-				// CurrentRowIndex is -1 when the grid has no rows.
-				if(this.dataGrid1.CurrentRowIndex < 0)
+				// The list is empty when the grid's view has no row (CurrentRowIndex is then -1, or 0 under Mono).
+				if(this.dataGrid1.CurrentRowIndex < 0 || this._Table.DefaultView.Count == 0)
 				{
 					MessageBox.Show("aucun enregistrement n'a été saisi", "Avertissement", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					return;
@@ -400,7 +400,7 @@ namespace FICHSUP_T2A7.Interface_graphique
 			new AccesBD(strcnx);
 
 			// Checked before the FINESS check so that an empty grid gives a simple message.
-			if(this.dataGrid1.CurrentRowIndex < 0)
+			if(this.dataGrid1.CurrentRowIndex < 0 || this._Table.DefaultView.Count == 0)
 			{
 				MessageBox.Show("aucun enregistrement n'a été saisi", "Avertissement", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				return;
@@ -681,9 +681,17 @@ namespace FICHSUP_T2A7.Interface_graphique
 			if (NomTable == "exc" || NomTable == "urc")
 				dtabCCAM = new FormatHandler().ReadXmlToDatatable(sPathApp + System.Configuration.ConfigurationSettings.AppSettings["Refexc"], System.Configuration.ConfigurationSettings.AppSettings["Texc"]);
 
-			return new ISaisie(sPathApp, drFic["cles"].ToString().Split(';'), NomTable,
+			ISaisie fen = new ISaisie(sPathApp, drFic["cles"].ToString().Split(';'), NomTable,
 				MonTrtBD.RechBDDParamByNom(sPathApp,"Periode"), MonTrtBD.RechBDDParamByNom(sPathApp,"Annee"), MonTrtBD.RechBDDParamByNom(sPathApp,"FINESS"),
 				sNomRef, "champ", sNomRefFic, "fichier", drFic.Table.Columns.IndexOf("type"), dtabCCAM);
+			//Tout Fermer : les autres fenêtres de la fenêtre principale sont fermées aussi
+			fen.Closed += delegate
+			{
+				if (fen.ToutFermer && fen.MdiParent != null)
+					foreach (Form f in fen.MdiParent.MdiChildren)
+						if (f != fen) f.Close();
+			};
+			return fen;
 		}
 
 		/// <summary>
