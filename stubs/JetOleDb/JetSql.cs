@@ -21,6 +21,9 @@ namespace System.Data.OleDb
 		public static string Traduire(SqliteConnection conn, string sSql)
 		{
 			sSql = Regex.Replace(sSql, @"\b(left|cint|format)\s*\(", "jet_$1(", RegexOptions.IgnoreCase);
+			// '/' de Jet divise toujours en réels (sa division entière est '\') : l'opérande gauche
+			// passe en réel, hors des chaînes et des noms entre crochets
+			sSql = Regex.Replace(sSql, @"('[^']*'|""[^""]*""|\[[^\]]*\])|/", mm => mm.Groups[1].Success ? mm.Value : "*1.0/");
 			// SELECT ... INTO t FROM ... : création de la table t
 			Match m = Regex.Match(sSql, @"^\s*SELECT\s+(.*?)\s+INTO\s+(\w+)\s+(FROM\s.*)$", Options);
 			if (m.Success)

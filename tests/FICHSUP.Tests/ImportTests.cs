@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+﻿using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -27,13 +27,13 @@ namespace FICHSUP.Tests
 			return sFiness + "cnx2026" + sPeriode + sCode.PadRight(9) + sNbLib.PadLeft(10) + sNbHorsLib.PadLeft(10);
 		}
 
-		private static List<string> Importer(string sFichier, string sTypeImport)
+		private static List<string> Importer(string sFichier, string sTypeImport, string sType = "cnx")
 		{
 			FrmImport f = new FrmImport();
 			f.Show();
 			try
 			{
-				Ecrans.Ctrl<ComboBox>(f, "cmbFichier").SelectedValue = "cnx";
+				Ecrans.Ctrl<ComboBox>(f, "cmbFichier").SelectedValue = sType;
 				Ecrans.Ctrl<TextBox>(f, "txtFichier").Text = sFichier;
 				Ecrans.Ctrl<RadioButton>(f, sTypeImport).Checked = true;
 				return Ecrans.Piloter(() => f.quateviaButtonValider.PerformClick());
@@ -85,6 +85,19 @@ namespace FICHSUP.Tests
 			File.WriteAllLines(_Fichier, new[] { Ligne("310000001", "03", "C", "9", "9") });
 			Importer(_Fichier, "radioButtonAjout");
 			Assert.Equal(new[] { "03:C|5|6", "03:CS|3|4", "03:K|7|8" }, SaisieTests.Lignes("cnx").OrderBy(s => s));
+		}
+
+		[Fact]
+		public void PrixMoyenDuRegroupementPondereEtArrondi()
+		{
+			// mon : code UCD (7), prix moyen, dernier prix d'achat, UCD totales, UCD essais (10 chacun)
+			File.WriteAllLines(_Fichier, new[] { "310000001mon2026039235426" + "12000".PadLeft(10) + "11000".PadLeft(10) + "1000".PadLeft(10) + "0".PadLeft(10),
+				"310000001mon2026039235426" + "12200".PadLeft(10) + "11500".PadLeft(10) + "5000".PadLeft(10) + "0".PadLeft(10) });
+
+			Importer(_Fichier, "radioButtonRemplace", "mon");
+
+			// (12000 x 1000 + 12200 x 5000) / 6000 = 12166,67
+			Assert.Equal(new[] { "03:9235426|12167|11000|6000|0" }, SaisieTests.Lignes("mon"));
 		}
 	}
 }
