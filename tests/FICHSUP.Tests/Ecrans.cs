@@ -1,5 +1,6 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -108,6 +109,22 @@ namespace FICHSUP.Tests
 				}
 				Ctrl<Button>(f, "btnOK").PerformClick();
 			};
+		}
+
+		/// <summary>
+		/// Menu d'une fenêtre par son texte
+		/// </summary>
+		public static MenuItem Menu(Form f, string sTexte)
+		{
+			return f.Menu.MenuItems.Cast<MenuItem>().Single(m => m.Text == sTexte);
+		}
+
+		/// <summary>
+		/// Elément d'un menu par le début de son texte
+		/// </summary>
+		public static MenuItem Element(Form f, string sMenu, string sDebut)
+		{
+			return Menu(f, sMenu).MenuItems.Cast<MenuItem>().Single(m => m.Text.StartsWith(sDebut));
 		}
 
 		public static void Cliquer(Control c)

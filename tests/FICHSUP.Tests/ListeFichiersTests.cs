@@ -1,5 +1,4 @@
 ﻿using System;
-using System.Linq;
 using System.Windows.Forms;
 using FICHSUP.BDD;
 using FICHSUP_T2A7;
@@ -23,11 +22,6 @@ namespace FICHSUP.Tests
 			return (CheckedListBox)f.Controls["chklstFic"];
 		}
 
-		private static MenuItem Element(MenuPrincipal f, string sMenu, string sDebut)
-		{
-			return f.Menu.MenuItems.Cast<MenuItem>().Single(m => m.Text == sMenu).MenuItems.Cast<MenuItem>().Single(m => m.Text.StartsWith(sDebut));
-		}
-
 		/// <summary>
 		/// Coche les libellés donnés seulement, puis Valider
 		/// </summary>
@@ -47,19 +41,19 @@ namespace FICHSUP.Tests
 		{
 			MenuPrincipal f = new MenuPrincipal();
 			f.Show();
-			Ecrans.Piloter(() => Element(f, "&Paramétrage", "&Saisie STC").PerformClick(), Choisir("atu - Activité urgences", "mon - Molécules onéreuses"));
+			Ecrans.Piloter(() => Ecrans.Element(f, "&Paramétrage", "&Saisie STC").PerformClick(), Choisir("atu - Activité urgences", "mon - Molécules onéreuses"));
 
 			Assert.True(f.Enabled);
 			Assert.Equal("atu;mon", new DatabaseProcessor().RechBDDParamByNom("ListFicSTC"));
-			Element(f, "Saisie STC", "mon").PerformClick();
+			Ecrans.Element(f, "Saisie STC", "mon").PerformClick();
 			Assert.Equal("Molécules onéreuses", Assert.Single(f.MdiChildren).Text);
 
-			Ecrans.Piloter(() => Element(f, "&Paramétrage", "&Saisie STC").PerformClick(), Choisir("ald - Alternatives à la dialyse"));
+			Ecrans.Piloter(() => Ecrans.Element(f, "&Paramétrage", "&Saisie STC").PerformClick(), Choisir("ald - Alternatives à la dialyse"));
 			Assert.True(f.Enabled);
 			Assert.Equal("ald", new DatabaseProcessor().RechBDDParamByNom("ListFicSTC"));
-			Assert.True(Element(f, "Saisie STC", "ald").Visible);
-			Assert.False(Element(f, "Saisie STC", "mon").Visible);
-			Element(f, "Saisie STC", "ald").PerformClick();
+			Assert.True(Ecrans.Element(f, "Saisie STC", "ald").Visible);
+			Assert.False(Ecrans.Element(f, "Saisie STC", "mon").Visible);
+			Ecrans.Element(f, "Saisie STC", "ald").PerformClick();
 			Assert.Equal(2, f.MdiChildren.Length);
 
 			FrmListFichSTD f2 = new FrmListFichSTD();
@@ -74,7 +68,7 @@ namespace FICHSUP.Tests
 		{
 			MenuPrincipal f = new MenuPrincipal();
 			f.Show();
-			Ecrans.Piloter(() => Element(f, "&Paramétrage", "Saisie &Non STC").PerformClick(), delegate (Form fListe)
+			Ecrans.Piloter(() => Ecrans.Element(f, "&Paramétrage", "Saisie &Non STC").PerformClick(), delegate (Form fListe)
 			{
 				Ecrans.Cliquer(fListe.Controls["labDeselect"]);
 				Ecrans.Cliquer(fListe.Controls["labSelect"]);

@@ -1,4 +1,4 @@
-using System.IO;
+﻿using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using FICHSUP.BDD;
@@ -18,11 +18,6 @@ namespace FICHSUP.Tests
 			BaseLivree.Reinitialiser();
 		}
 
-		private static MenuItem Menu(MenuPrincipal f, string sTexte)
-		{
-			return f.Menu.MenuItems.Cast<MenuItem>().Single(m => m.Text == sTexte);
-		}
-
 		private static string[] Visibles(MenuItem menu)
 		{
 			return menu.MenuItems.Cast<MenuItem>().Where(m => m.Visible).Select(m => m.Text.Substring(0, 3)).ToArray();
@@ -35,9 +30,9 @@ namespace FICHSUP.Tests
 			oBD.CopieDataToBDD(BaseLivree.Dossier, "ListFicSTC", "atu;mon");
 			MenuPrincipal f = new MenuPrincipal();
 
-			Assert.True(Menu(f, "Saisie STC").Visible);
-			Assert.False(Menu(f, "Saisie Non STC").Visible);
-			Assert.Equal(new[] { "atu", "mon" }, Visibles(Menu(f, "Saisie STC")));
+			Assert.True(Ecrans.Menu(f, "Saisie STC").Visible);
+			Assert.False(Ecrans.Menu(f, "Saisie Non STC").Visible);
+			Assert.Equal(new[] { "atu", "mon" }, Visibles(Ecrans.Menu(f, "Saisie STC")));
 			AccesBD oAcces = new AccesBD(BaseLivree.ConnectionString);
 			Assert.Equal(12, oAcces.doREQ_SEL_DT("SELECT * FROM REF WHERE TYPE='P'", "REF").Rows.Count);
 			Assert.Equal(0, oAcces.doREQ_SEL_DT("select code from ref_mon r where r.M3=1 and code='9252634'", "Tmp").Rows.Count);
@@ -45,9 +40,9 @@ namespace FICHSUP.Tests
 
 			oBD.CopieDataToBDD(BaseLivree.Dossier, "STC", "0");
 			f = new MenuPrincipal();
-			Assert.False(Menu(f, "Saisie STC").Visible);
-			Assert.True(Menu(f, "Saisie Non STC").Visible);
-			Assert.Equal(14, Visibles(Menu(f, "Saisie Non STC")).Length);
+			Assert.False(Ecrans.Menu(f, "Saisie STC").Visible);
+			Assert.True(Ecrans.Menu(f, "Saisie Non STC").Visible);
+			Assert.Equal(14, Visibles(Ecrans.Menu(f, "Saisie Non STC")).Length);
 			f.Dispose();
 		}
 
@@ -56,7 +51,7 @@ namespace FICHSUP.Tests
 		{
 			MenuPrincipal f = new MenuPrincipal();
 			f.Show();
-			Menu(f, "Saisie STC").MenuItems.Cast<MenuItem>().Single(m => m.Text.StartsWith("ald")).PerformClick();
+			Ecrans.Element(f, "Saisie STC", "ald").PerformClick();
 
 			Form ecran = Assert.Single(f.MdiChildren);
 			Assert.Equal("Alternatives à la dialyse", ecran.Text);
@@ -70,7 +65,7 @@ namespace FICHSUP.Tests
 			File.Delete(sRef);
 			MenuPrincipal f = new MenuPrincipal();
 			f.Show();
-			Ecrans.Piloter(() => Menu(f, "Fichiers de références").MenuItems[0].PerformClick());
+			Ecrans.Piloter(() => Ecrans.Menu(f, "Fichiers de références").MenuItems[0].PerformClick());
 
 			string[] tLignes = File.ReadAllLines(sRef);
 			Assert.Equal("CODE;LIBELLE;M1;M2;M3;M4;M5;M6;M7;M8;M9;M10;M11;M12", tLignes[0]);

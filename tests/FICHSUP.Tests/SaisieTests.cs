@@ -192,7 +192,7 @@ namespace FICHSUP.Tests
 
 		private static Form OuvrirParLeMenu(FICHSUP_T2A7.MenuPrincipal f, string sType)
 		{
-			f.Menu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Saisie STC").MenuItems.Cast<MenuItem>().Single(m => m.Text.StartsWith(sType + " ")).PerformClick();
+			Ecrans.Element(f, "Saisie STC", sType + " ").PerformClick();
 			return f.ActiveMdiChild;
 		}
 
