@@ -13,6 +13,7 @@ namespace QUATEVIA.API.PP.UTILS
 	public class CCtrlFmtFic
 	{
 		private DataTable _dtFormat;
+		private int _iLongueur;
 		private Hashtable _htRef = new Hashtable();
 		private string _MsgErr = "";
 
@@ -40,6 +41,8 @@ namespace QUATEVIA.API.PP.UTILS
 			_dtFormat = ds.Tables["champ"];
 			if (_dtFormat == null)
 				throw new Exception("Le fichier de format " + sFicFormat + " ne décrit aucun champ.");
+			foreach (DataRow r in _dtFormat.Rows)
+				_iLongueur += Convert.ToInt32(r["taille"]);
 		}
 
 		/// <summary>
@@ -50,12 +53,9 @@ namespace QUATEVIA.API.PP.UTILS
 		/// <returns>true si l'enregistrement est valide, false sinon (MsgErr en donne la raison)</returns>
 		public bool ValidFmtEnr(string sEnr, string sRepRef)
 		{
-			int iTotal = 0;
-			foreach (DataRow r in _dtFormat.Rows)
-				iTotal += Convert.ToInt32(r["taille"]);
-			if (sEnr == null || sEnr.Length != iTotal)
+			if (sEnr == null || sEnr.Length != _iLongueur)
 			{
-				_MsgErr = "Longueur de l'enregistrement incorrecte : " + (sEnr == null ? 0 : sEnr.Length) + " caractères au lieu de " + iTotal + ".";
+				_MsgErr = "Longueur de l'enregistrement incorrecte : " + (sEnr == null ? 0 : sEnr.Length) + " caractères au lieu de " + _iLongueur + ".";
 				return false;
 			}
 
