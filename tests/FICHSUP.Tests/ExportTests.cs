@@ -104,7 +104,8 @@ namespace FICHSUP.Tests
 
 			string sZip = _Dossier + "\\310000001.2026.03.cnx-ngap.zip";
 			Assert.Equal(sZip, new ePOP.IniFile(sEpop + @"\epop.ini").IniReadValue("export", "nomfic"));
-			for (int i = 0; i < 100 && !File.Exists(sEpop + "/e-POP.log"); i++)
+			// le programme crée son journal avant d'y écrire : attendre une ligne
+			for (int i = 0; i < 100 && !(File.Exists(sEpop + "/e-POP.log") && File.ReadAllText(sEpop + "/e-POP.log").EndsWith("\n")); i++)
 				Thread.Sleep(100);
 			Assert.EndsWith(" " + sZip, File.ReadAllText(sEpop + "/e-POP.log").Trim());
 		}

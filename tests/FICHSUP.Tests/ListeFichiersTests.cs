@@ -1,4 +1,4 @@
-﻿using System;
+using System;
 using System.Windows.Forms;
 using FICHSUP.BDD;
 using FICHSUP_T2A7;
