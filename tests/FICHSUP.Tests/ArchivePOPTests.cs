@@ -75,6 +75,9 @@ namespace FICHSUP.Tests
 			Panier(sPetit, Fichier("a.txt", "ligne A")).construitArchive();
 			Assert.True(new ePOPArchive().genereFichierePMSI(sPetit, Path.Combine(_Dossier, "petit"), "SIG", false, _Dossier + "/"));
 			Assert.True(new ePOPArchive().verifieArchive(Path.Combine(_Dossier, "petit.pop.zip")));
+			ePOPArchive petit = new ePOPArchive();
+			petit.recupereInfosArchive(Path.Combine(_Dossier, "petit.pop.zip"));
+			Assert.Equal(new[] { "1", "0", "SIG", "Data.zip" }, new[] { petit.NbPartiesArchive, petit.NumeroArchive, petit.SignaturePOP, petit.DatafileName });
 
 			// au-delà de 5120000 octets le fichier de données est découpé en parties
 			byte[] tAlea = new byte[6000000];
@@ -88,6 +91,20 @@ namespace FICHSUP.Tests
 			Assert.True(partie.recupereInfosArchive(Path.Combine(_Dossier, "gros.1.pop.zip")));
 			Assert.Equal(new[] { "2", "1", "SIG", "data.zip.001" }, new[] { partie.NbPartiesArchive, partie.NumeroArchive, partie.SignaturePOP, partie.DatafileName });
 			Assert.False(File.Exists(Path.Combine(_Dossier, "gros.2.pop.zip")));
+		}
+
+		[Fact]
+		public void FichierEPMSIRefuseSansDescriptionValide()
+		{
+			// panier sans description
+			string sSansDesc = Path.Combine(_Dossier, "sansdesc.zip");
+			Assert.True(new CFichierZip().ZipFolder(new[] { Fichier("a.txt", "ligne A") }, sSansDesc));
+			Assert.False(new ePOPArchive().genereFichierePMSI(sSansDesc, Path.Combine(_Dossier, "sansdesc"), "SIG", false, _Dossier + "/"));
+
+			// description impossible à écrire avec cette signature
+			string sPetit = Path.Combine(_Dossier, "petit.zip");
+			Panier(sPetit, Fichier("a.txt", "ligne A")).construitArchive();
+			Assert.False(new ePOPArchive().genereFichierePMSI(sPetit, Path.Combine(_Dossier, "petit"), "SIG]]>", false, _Dossier + "/"));
 		}
 
 		[Fact]

@@ -273,10 +273,10 @@ commentaire = value;
 	/// </summary>
 	public  bool genereDesc(string sFileDesc, string sFileManifesteDesc)
 	{
+		//*** Génération du fichier de description
+		XmlWriter XFile = null;
 		try
 		{
-			//*** Génération du fichier de description
-			XmlWriter XFile = null;
 			// Encoding.Default is the machine's ANSI code page, so accented text such as the
 			// comment field depends on the machine that writes it.
 			XFile = new XmlTextWriter(sFileDesc, System.Text.Encoding.Default);
@@ -358,6 +358,8 @@ commentaire = value;
 		}
 		catch
 		{
+			if (XFile != null)
+				XFile.Close();
 			return false;
 		}
 		
@@ -669,7 +671,8 @@ commentaire = value;
 		razArchive();
 		
 		//*** Lit le fichier panier
-		recupereInfosArchive(sFileArchivePanier);
+		if (!recupereInfosArchive(sFileArchivePanier))
+			return false;
 		
 		//*** Dezip et test de la signature
 		TempFileCollection tmpOnErrSupp = new TempFileCollection(Path.GetTempPath(), false);
@@ -725,11 +728,14 @@ commentaire = value;
 
 			nbPartiesArchive = "1";
 			numeroArchive = "0";
+			datafileName = "Data.zip";
 
 			//*** génère le fichier descriptif
-			genereDesc(tmpDesc, tmpManifestDesc);
-
-			datafileName = "Data.zip";
+			if (!genereDesc(tmpDesc, tmpManifestDesc))
+			{
+				tmpOnErrSupp.Delete();
+				return false;
+			}
 			
 			//*** archive le fichier de sortie
 			commun.QUATEVIAZipLib64.ArchiverFichiers("\"" + tmpZip + "\";\"" + tmpManifestFile + "\";\"" + tmpDesc + "\";\"" + tmpManifestDesc + "\"", sFileArchiveExportPop + ".pop.zip");
@@ -780,7 +786,11 @@ commentaire = value;
 				datafileName = tParties[i].Name;
 				
 				//*** génère le fichier descriptif
-				genereDesc(tmpDesc, tmpManifestDesc);
+				if (!genereDesc(tmpDesc, tmpManifestDesc))
+				{
+					tmpOnErrSupp.Delete();
+					return false;
+				}
 				
 				vStreamW = new StreamWriter(tmpManifestFile, false);
         vStreamW.Write(ControlIntegrite.CalculHashFile(tParties[i].FullName));
