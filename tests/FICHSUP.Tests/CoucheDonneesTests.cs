@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Windows.Forms;
 using FICHSUP.BDD;
 using FICHSUP.Format;
 using QUATEVIA.API.PP.UTILS.BD;
@@ -53,6 +54,37 @@ namespace FICHSUP.Tests
 			Assert.ThrowsAny<Exception>(() => _Bd.RechBDDParamByNom(_App.Chemin, "Inconnu"));
 			new AccesBD(_App.ConnectionString).doREQ_ACT("INSERT INTO Config VALUES ('310000002','04','2026')");
 			Assert.Throws<Exception>(() => _Bd.RechBDDParamByNom(_App.Chemin, "FINESS"));
+		}
+
+		[Fact]
+		public void AppelStatiqueSansEffetSurLaBaseDUneInstance()
+		{
+			AccesBD oBD = new AccesBD(_App.ConnectionString);
+			Assert.True(AccesBD.do_REQ("UPDATE Config SET FINESS = FINESS"));
+			Assert.Equal(0L, oBD.doREQ_SEL("SELECT COUNT(*) FROM essai"));
+		}
+
+		[Fact]
+		public void ReportDuTrimestrePrecedentAccepteOuRefuse()
+		{
+			AccesBD oBD = new AccesBD(_App.ConnectionString);
+			oBD.doREQ_ACT("CREATE TABLE trim (NOBS INTEGER PRIMARY KEY AUTOINCREMENT, FINESSGEO TEXT, FINESSJUR TEXT, DATEDEBUT TEXT, DATEFIN TEXT, Trimestre TEXT, Annee TEXT, CODE TEXT)");
+			oBD.doREQ_ACT("INSERT INTO trim (FINESSGEO, FINESSJUR, DATEDEBUT, DATEFIN, Trimestre, Annee, CODE) VALUES ('G', 'J', '01012026', '28022026', '2', '2026', 'A1')");
+			Action report = () => _Bd.AjoutTrimPrec1(_App.Chemin, "trim", new[] { "CODE" }, null, "G", "J", "3", "2026", null, null);
+
+			Assert.Single(Ecrans.Piloter(report, DialogResult.No));
+			Assert.Equal(1L, oBD.doREQ_SEL("SELECT COUNT(*) FROM trim"));
+			Assert.Single(Ecrans.Piloter(report, DialogResult.Yes));
+			Assert.Equal("3", oBD.doREQ_SEL("SELECT Trimestre FROM trim WHERE NOBS = 2"));
+		}
+
+		[Fact]
+		public void FormatDImportIncompletNonConserve()
+		{
+			string sXml = _App.Ecrire("sys/ref/essai.xml", "<format><champ><libdd>A</libdd><taille>2</taille><type>Text</type></champ><champ><libdd>B</libdd><taille>x</taille><type>Text</type></champ></format>");
+
+			Assert.ThrowsAny<Exception>(() => new FormatHandler().CreationFmtBdd(_App.Chemin, new[] { "essai" }, new[] { sXml }, new[] { "champ" }));
+			Assert.False(File.Exists(_App.Chemin + "/sys/fmt/essai.fmt"));
 		}
 
 		[Fact]

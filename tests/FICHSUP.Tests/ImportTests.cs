@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP;
+using FICHSUP_T2A7.metier;
+using QUATEVIA.API.PP.UTILS.BD;
 using Xunit;
 
 namespace FICHSUP.Tests
@@ -85,6 +87,20 @@ namespace FICHSUP.Tests
 			File.WriteAllLines(_Fichier, new[] { Ligne("310000001", "03", "C", "9", "9") });
 			Importer(_Fichier, "radioButtonAjout");
 			Assert.Equal(new[] { "03:C|5|6", "03:CS|3|4", "03:K|7|8" }, SaisieTests.Lignes("cnx").OrderBy(s => s));
+		}
+
+		[Fact]
+		public void RegroupementDesForfaitsSansLettreCleRepetee()
+		{
+			AccesBD oBD = new AccesBD(BaseLivree.ConnectionString);
+			oBD.doREQ_ACT("DROP TABLE tmpftn");
+			oBD.doREQ_ACT("CREATE TABLE tmpftn (FINESS TEXT, TYPFIC TEXT, ANNEE TEXT, PERIODE TEXT, FINAUTO TEXT, TYPMAT TEXT, VALFTN INTEGER, VALFTR INTEGER, NBFTN INTEGER, NBFTR INTEGER)");
+			oBD.doREQ_ACT("INSERT INTO tmpftn VALUES ('310000001', 'ftn', '2026', '03', '310000009', 'IRM', 15050, 8025, 3, 1)");
+			oBD.doREQ_ACT("INSERT INTO tmpftn VALUES ('310000001', 'ftn', '2026', '03', '310000009', 'SCAN', 100, 0, 1, 0)");
+
+			new CMetier().GroupTable(BaseLivree.Dossier, "tmpftn", "ftn", "champ", BaseLivree.Dossier + @"\sys\fmt\ftn.xml", _Fichier + ".log", 1, 0, 0, 5);
+
+			Assert.Equal(new[] { "03:310000009|IRM|15050|8025|3|1", "03:310000009|SCAN|100|0|1|0" }, SaisieTests.Lignes("ftn"));
 		}
 
 		[Fact]

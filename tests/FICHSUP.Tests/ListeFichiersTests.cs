@@ -64,6 +64,17 @@ namespace FICHSUP.Tests
 		}
 
 		[Fact]
+		public void TypeEnregistreAbsentDeLaListeIgnore()
+		{
+			new DatabaseProcessor().CopieDataToBDD(BaseLivree.Dossier, "ListFicSTC", "atu;xyz");
+			FrmListFichSTD f = new FrmListFichSTD();
+			f.Show();
+
+			Assert.Equal(new object[] { "atu - Activité urgences" }, new System.Collections.ArrayList(Liste(f).CheckedItems).ToArray());
+			f.Close();
+		}
+
+		[Fact]
 		public void SelectionVideEnregistreUneListeVide()
 		{
 			MenuPrincipal f = new MenuPrincipal();

@@ -56,6 +56,13 @@ namespace FICHSUP.Tests
 			Form ecran = Assert.Single(f.MdiChildren);
 			Assert.Equal("Alternatives à la dialyse", ecran.Text);
 			f.Close();
+
+			new DatabaseProcessor().CopieDataToBDD(BaseLivree.Dossier, "STC", "0");
+			f = new MenuPrincipal();
+			f.Show();
+			Ecrans.Element(f, "Saisie Non STC", "ald").PerformClick();
+			Assert.Equal("Alternatives à la dialyse", Assert.Single(f.MdiChildren).Text);
+			f.Close();
 		}
 
 		[Fact]

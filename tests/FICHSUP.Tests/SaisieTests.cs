@@ -93,6 +93,58 @@ namespace FICHSUP.Tests
 		}
 
 		[Fact]
+		public void LigneModifieeResteSelectionnee()
+		{
+			Ecran("ivg", "btnNew", Ecrans.Saisir("cmbCodePrestationIVG=IVG", "tbxNbrePrestationIVG=7"));
+			Ecran("ivg", "btnNew", Ecrans.Saisir("cmbCodePrestationIVG=IVM", "tbxNbrePrestationIVG=3"));
+			ISaisie ecran = ISaisie.CreerFenSaisie("ivg");
+			ecran.Show();
+			DataGrid grille = Ecrans.Ctrl<DataGrid>(ecran, "dataGrid1");
+			// la plus ancienne, deuxième de la liste triée par numéro décroissant
+			grille.CurrentRowIndex = 1;
+
+			Ecrans.Piloter(() => Ecrans.Ctrl<Button>(ecran, "btnUpdate").PerformClick(), Ecrans.Saisir("tbxNbrePrestationIVG=9"));
+
+			Assert.Equal(new[] { "03:IVG|9", "03:IVM|3" }, Lignes("ivg"));
+			Assert.Equal(1, grille.CurrentRowIndex);
+			Assert.Equal(1, grille[1, 0]);
+			ecran.Close();
+		}
+
+		[Theory]
+		[InlineData("atu", "cmbTypeAutorisation")]
+		[InlineData("cnx", "cmbCodePrestation")]
+		[InlineData("ald", "cmbCodePrestation")]
+		[InlineData("urg", "cmbCodePrestation")]
+		[InlineData("ftn", "cmbTypMateriel")]
+		[InlineData("mon", "cmbCodeMedicament")]
+		[InlineData("ivg", "cmbCodePrestationIVG")]
+		[InlineData("dmi", "cmbCodeProthese")]
+		public void CodeNonChoisiRefuseAvecUnMessage(string sType, string sListe)
+		{
+			List<string> lMessages = Ecran(sType, "btnNew", delegate (Form f)
+			{
+				Ecrans.Ctrl<ComboBox>(f, sListe).SelectedIndex = -1;
+				Ecrans.Ctrl<Button>(f, "btnOK").PerformClick();
+			});
+
+			Assert.Contains("Enregistrement annulé", Assert.Single(lMessages));
+			Assert.Empty(Lignes(sType));
+		}
+
+		[Theory]
+		[InlineData("exc", "txtNbreActPH=1")]
+		[InlineData("urc", "txtNbTot=1")]
+		public void ActeCCAMSansActiviteDejaSaisiEnActivite1Refuse(string sType, string sNombre)
+		{
+			Ecran(sType, "btnNew", Ecrans.Saisir("txtCodeActe=DEQP0030", "txtActivite=1", sNombre, "txtNbTot=1"));
+			List<string> lMessages = Ecran(sType, "btnNew", Ecrans.Saisir("txtCodeActe=DEQP0030", "txtActivite=", sNombre, "txtNbTot=2"));
+
+			Assert.Contains("déjà saisi", Assert.Single(lMessages));
+			Assert.Single(Lignes(sType));
+		}
+
+		[Fact]
 		public void MontantsRedecoupesEtPeriodeAnterieureNonModifiable()
 		{
 			Ecran("dmi", "btnNew", Ecrans.Saisir("cmbCodeProthese=3104018", "tbxMontantsProthese1=1250", "tbxMontantsProtheseMil1=5", "tbxNbProthese1=2"));

@@ -964,7 +964,10 @@ namespace FICHSUP_T2A7
                     #endregion
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
         }
 
         /// <summary>
@@ -1046,7 +1049,10 @@ namespace FICHSUP_T2A7
                     #endregion
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
         }
 
         private void S_atu_Click(object sender, System.EventArgs e)
@@ -1491,11 +1497,11 @@ namespace FICHSUP_T2A7
             string[] llistFilesConfig;
             string lsVersion, lsSignature;
 
-            // RecupInfosConfig returns null when the file list cannot be read or a listed file is
-            // missing. VerifSignature then throws on that null.
+            // RecupInfosConfig returns null, after its message, when the file list cannot be read
+            // or a listed file is missing: the application then exits as well.
             llistFilesConfig = this.RecupInfosConfig(out lsVersion, out lsSignature);
 
-            if (VerifSignature(llistFilesConfig, lsSignature) == false)
+            if (llistFilesConfig == null || VerifSignature(llistFilesConfig, lsSignature) == false)
             {
                 System.Windows.Forms.Application.Exit();
             }
@@ -1583,9 +1589,8 @@ namespace FICHSUP_T2A7
         {
             File.Delete(System.IO.Path.GetTempPath() + "Ref.csv");
 
-            // The source path is relative to the current working directory, not to
-            // _PathApplication.
-            File.Copy(@".\sys\ref\" + FichierRef, System.IO.Path.GetTempPath() + "Ref_tmp.csv", true);
+            // The source path is in the application folder.
+            File.Copy(_U._PathApplication + @"\sys\ref\" + FichierRef, System.IO.Path.GetTempPath() + "Ref_tmp.csv", true);
 
             // FileMode.Create truncates any existing Ref.csv, so each call replaces the last one
             // shown.

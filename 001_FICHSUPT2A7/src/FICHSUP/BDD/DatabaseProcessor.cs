@@ -247,8 +247,10 @@ namespace FICHSUP.BDD
 					if(BD.ImporterFichier(sNomFicWks,sNomTable,1)==false)
 						throw(new Exception("Erreur lors de l'importation du fichier "+sNomFic));
 					if(bNumAuto)
+					{
 						BD.doREQ_ACT("ALTER TABLE "+sNomTable+" ADD COLUMN NOBS COUNTER");
-					BD.doREQ_ACT("ALTER TABLE "+sNomTable+" ADD PRIMARY KEY(NOBS)");
+						BD.doREQ_ACT("ALTER TABLE "+sNomTable+" ADD PRIMARY KEY(NOBS)");
+					}
 				}
 			}
 			catch(ArgumentException)
@@ -595,7 +597,8 @@ namespace FICHSUP.BDD
 			{
 				if(Champ[4*i+4]!="")//si valeur non vide --> on prend le champ en compte
 				{
-					if(pos!=0) sql+=";";
+					//séparateur des conditions : une valeur saisie sur une ligne ne le contient pas
+					if(pos!=0) sql+="\n";
 	
 					switch (Champ[4*i+2])
 					{
@@ -648,7 +651,7 @@ namespace FICHSUP.BDD
 					pos ++;
 				} 
 			}
-			string[] sDelimStr = {";"};
+			string[] sDelimStr = {"\n"};
 			sNomPhase = sql.Split(sDelimStr,StringSplitOptions.None);
 			if(pos == 0)
 				return null;
@@ -865,11 +868,16 @@ namespace FICHSUP.BDD
 				throw(new Exception("Erreur de report du trimestre précédent."));
 			if(Convert.ToInt64(dtCtrl.Rows[0][0].ToString()) > 0)
 			{
-				if(MessageBox.Show("Des enregistrements du trimestre précédent ont été trouvés, souhaitez-vous les importer dans le trimestre en cours?") == DialogResult.OK)
+				if(MessageBox.Show("Des enregistrements du trimestre précédent ont été trouvés, souhaitez-vous les importer dans le trimestre en cours?","",MessageBoxButtons.YesNo) == DialogResult.Yes)
 				{
 					//suppression du nBS
-					if(!BD.doREQ_ACT("ALTER TABLE WksRep DROP COLUMN N°"))
+					if(!BD.doREQ_ACT("ALTER TABLE WksRep DROP COLUMN NOBS"))
 						throw(new Exception("Erreur de report du trimestre précédent."));
+				}
+				else
+				{
+					BD.doREQ_ACT("DROP TABLE WksRep");
+					return;
 				}
 			}			
 
@@ -984,7 +992,7 @@ namespace FICHSUP.BDD
 			//recherve dans la table avec le num du fichier.Erreur
 			DataTable dtable = BD.doREQ_SEL_DT(sReq,sNomTable);
 			//La tableau recherchée n'a pas le format voulu
-			if(dtable.Rows.Count != 1)
+			if(dtable == null || dtable.Rows.Count != 1)
 				throw(new Exception("la selection n'est pas unique"));
 			DataRow row = SelectedRow(dtable,0);
 			return row;

@@ -176,7 +176,7 @@ namespace FICHSUP.Fichiers
             //Le nom du fichier est la partie comprise entre la fin du chemin repertoire + \ et la fin de la chaine
             tRepNom[0] = sCheminComplet.Substring(sCheminComplet.LastIndexOf(@"\") + 1, sCheminComplet.Length - sCheminComplet.LastIndexOf(@"\") - 1);
             //le repertoire est la partie comprise entre le début de la chaine et la longueur de la chaine - la longueur du fichier
-            tRepNom[1] = sCheminComplet.Substring(0, sCheminComplet.LastIndexOf(@"\"));
+            tRepNom[1] = sCheminComplet.Substring(0, Math.Max(sCheminComplet.LastIndexOf(@"\"), 0));
             return tRepNom;
         }
     }

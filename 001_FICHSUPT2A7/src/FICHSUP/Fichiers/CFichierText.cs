@@ -41,9 +41,7 @@ namespace FICHSUP.Fichiers
         {
             if (Exist(this.RepNom))
             {
-                // FileMode.Open with default access also asks for write access, so a read-only
-                // file fails here.
-                FileStream fsRead = new FileStream(this.RepNom, FileMode.Open);
+                FileStream fsRead = new FileStream(this.RepNom, FileMode.Open, FileAccess.Read);
                 this._sr = new StreamReader(fsRead, System.Text.Encoding.Default);
             }
             else
@@ -274,18 +272,23 @@ namespace FICHSUP.Fichiers
             StreamWriter fswrit = new StreamWriter(sNomFicOut, false, System.Text.Encoding.Default);
             string ligne = "";
             string line;
-            //on lit les données en entrée
-            while ((line = fsin.ReadLine()) != null)
+            try
             {
-                // Characters 17 and 18 are replaced with "00"; a line shorter than 18 characters
-                // throws.
-                ligne = line.Substring(0, 16) + "00" + line.Substring(18, (line.Length - 18));
-                fswrit.WriteLine(ligne);
+                //on lit les données en entrée
+                while ((line = fsin.ReadLine()) != null)
+                {
+                    // Characters 17 and 18 are replaced with "00"; a line shorter than 18 characters
+                    // throws.
+                    ligne = line.Substring(0, 16) + "00" + line.Substring(18, (line.Length - 18));
+                    fswrit.WriteLine(ligne);
+                }
             }
-            //on ferme les flux
-            fsin.Close();
-            // No try/finally here, so an exception leaves both files open.
-            fswrit.Close();
+            finally
+            {
+                //on ferme les flux
+                fsin.Close();
+                fswrit.Close();
+            }
         }
     }
 }

@@ -56,6 +56,8 @@ namespace FICHSUP.Fichiers
                 {
                     throw new NullReferenceException("Aucune donnée n'a pu être récupérée du fichier Xml");
                 }
+                //FicIsXml a lu puis fermé le flux : il est rouvert au début du fichier
+                this.Ouvrir();
                 return xtr;
 
             }
@@ -99,6 +101,7 @@ namespace FICHSUP.Fichiers
         {
             if (Exist(this.RepNom))
             {
+                Fermer();
                 this.xtr = new XmlTextReader(this.RepNom);
                 this.xtr.XmlResolver = null;
             }
@@ -305,10 +308,8 @@ namespace FICHSUP.Fichiers
                                         // level shallower, which is taken as the parent.
                                         if (Convert.ToInt32(FXmlRef[i - la - kres].Index) == Convert.ToInt32(FXmlRef[i - la].Index) - 1)
                                         {
-                                            // The container is the parent's FileName, which for
-                                            // records built by the default constructor is the
-                                            // placeholder text.
-                                            FXmlRef[i - la].Conteneur = FXmlRef[i - la - kres].FileName;
+                                            // The container is the parent's element name.
+                                            FXmlRef[i - la].Conteneur = FXmlRef[i - la - kres].NomElem;
                                             if (FXmlRef[i - la].Type == null)
                                             {
                                                 FXmlRef[i - la].Type = "Table" + FXmlRef[i - la].Index;
@@ -335,14 +336,18 @@ namespace FICHSUP.Fichiers
                             case XmlNodeType.EndElement:
                                 if (xmlfich.Name != "")
                                 {
-                                    if (nomliste == xmlfich.Name)
+                                    if (nomliste == xmlfich.Name && fin1)
                                     {
                                         fin1 = false;
                                     }
+                                    else if (!fin1)
+                                    {
+                                        // Depth goes down on each closing tag of a recorded
+                                        // element, so Index holds the nesting level of the next
+                                        // start tag.
+                                        nbcm--;
+                                    }
                                     elemfin = xmlfich.Name;
-                                    // Depth goes down on each closing tag, so Index holds the
-                                    // nesting level of the next start tag.
-                                    nbcm--;
                                 }
                                 break;
                             case XmlNodeType.Attribute:

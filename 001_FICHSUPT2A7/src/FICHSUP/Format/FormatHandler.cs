@@ -281,11 +281,21 @@ namespace FICHSUP.Format
                         fsttx = new StreamWriter(strNomFicFmt, false, System.Text.Encoding.Default);
                         //ecriture dans le fichier tx avec des attributs séparés par des ;
                         int k = 0;
-                        foreach (DataRow dtRow in DT.Rows)
+                        try
                         {
-                            fsttx.WriteLine(dtRow["libdd"].ToString() + ";" + k.ToString() + ";" + dtRow["taille"].ToString() + ";" + dtRow["type"].ToString());
-                            // A non-numeric "taille" value aborts with the file left open.
-                            k += Convert.ToInt32(dtRow["taille"]);
+                            foreach (DataRow dtRow in DT.Rows)
+                            {
+                                fsttx.WriteLine(dtRow["libdd"].ToString() + ";" + k.ToString() + ";" + dtRow["taille"].ToString() + ";" + dtRow["type"].ToString());
+                                // A non-numeric "taille" value aborts: the truncated file is removed,
+                                // otherwise it would be kept as the format.
+                                k += Convert.ToInt32(dtRow["taille"]);
+                            }
+                        }
+                        catch
+                        {
+                            fsttx.Close();
+                            File.Delete(strNomFicFmt);
+                            throw;
                         }
                         fsttx.Close();
                     }
@@ -366,8 +376,14 @@ namespace FICHSUP.Format
             {
                 DataSet objDataset = new DataSet(sNomDataSet);
                 StreamReader sr = new StreamReader(xmlFilename, System.Text.Encoding.Default);
-                objDataset.ReadXml(sr);
-                sr.Close();
+                try
+                {
+                    objDataset.ReadXml(sr);
+                }
+                finally
+                {
+                    sr.Close();
+                }
                 return objDataset;
             }
             catch (Exception e)
@@ -389,8 +405,14 @@ namespace FICHSUP.Format
             {
                 DataSet objDataset = new DataSet();
                 StreamReader sr = new StreamReader(xmlFilename, System.Text.Encoding.Default);
-                objDataset.ReadXml(sr);
-                sr.Close();
+                try
+                {
+                    objDataset.ReadXml(sr);
+                }
+                finally
+                {
+                    sr.Close();
+                }
                 return objDataset;
             }
             catch (Exception e)

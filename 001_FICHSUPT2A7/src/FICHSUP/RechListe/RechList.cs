@@ -417,12 +417,14 @@ namespace FICHSUP.RechListe
 			// Clone copies only the schema, so dsSel gets the columns without rows before the
 			// matching rows are imported.
 			dsSel = ds.Clone();
+			// copie pour l'affichage : une table imbriquée y est reprise sans sa table parente
+			dsSel.EnforceConstraints = false;
 			for (int i = 0; i < R.Length; i++)
 			{
 				DataRow rowSrc = R[i];
-				// ImportRow copies each row into the clone and leaves the source table unchanged;
-				// only Tables[0] receives rows.
-				dsSel.Tables[0].ImportRow(rowSrc);
+				// ImportRow copies each row into the clone's table of the same name and leaves the
+				// source table unchanged.
+				dsSel.Tables[sNomTable].ImportRow(rowSrc);
 			}
 
 			// -1 stands for no column to hide; 0 hides the first column.

@@ -7,6 +7,7 @@ using FICHSUP.Fichiers;
 
 namespace FICHSUP.Test
 {
+	[TestFixture]
 	public class CFichierXmlTest
 	{
 		private static string DossierTest ="E:\\Visual Studio Projects\\LEDDA2\\bin\\testU\\";
@@ -139,6 +140,7 @@ namespace FICHSUP.Test
 			// FicIsXml must accept any reader type and return false for non-XML text.
 			StreamReader om = new StreamReader( Fic );
 			Assert.False (oFicXml.FicIsXml( om ) );
+			om.Close();
 			}
 
 		[Test]

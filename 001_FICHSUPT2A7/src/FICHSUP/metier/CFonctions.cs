@@ -55,16 +55,13 @@ namespace FICHSUP.metier
 		public String[] TrPeriodeToDate(String sPer, String sAnnee, String sep)
 		{
 
-			// DaysInMonth runs before the range check, so a month outside 1-12 or a bad year
-			// throws ArgumentOutOfRangeException first.
-			int i = DateTime.DaysInMonth(Convert.ToInt32(sAnnee), sPer == "0" ? 12 : Convert.ToInt32(sPer));
-
 			String[] sData = new String[2];
 			// The year must be exactly four characters, or the message about the period is thrown.
-			if (Convert.ToInt32(sPer) > 12 && Convert.ToInt32(sPer) < 0 || sAnnee.Length != 4)
+			if (Convert.ToInt32(sPer) > 12 || Convert.ToInt32(sPer) < 0 || sAnnee.Length != 4)
 			{
 				throw new Exception("Date de début et de fin de période impossibles à calculer");
 			}
+			int i = DateTime.DaysInMonth(Convert.ToInt32(sAnnee), sPer == "0" ? 12 : Convert.ToInt32(sPer));
 			//traitement pour le cas des periodes commencant par 0 : 0 et voir les 12 derniers mois
 			if (sPer == "0")
 				sPer = "12";
@@ -79,13 +76,12 @@ namespace FICHSUP.metier
 		//pour cas des mois un peu particulier ou l'on veut avoir le numero de la periode a envoyer comme le 12 et le 01
 		public System.String[] TrPeriodeToDateMois(System.String sPer, System.String sAnnee, System.String sep)
 		{
-			int i = System.DateTime.DaysInMonth(System.Convert.ToInt32(sAnnee), sPer == "0" ? 12 : System.Convert.ToInt32(sPer));
-
 			System.String[] sData = new System.String[2];
-			if (System.Convert.ToInt32(sPer) > 12 && System.Convert.ToInt32(sPer) < 0 || sAnnee.Length != 4)
+			if (System.Convert.ToInt32(sPer) > 12 || System.Convert.ToInt32(sPer) < 0 || sAnnee.Length != 4)
 			{
 				throw new System.Exception("Date de début et de fin de période impossibles à calculer");
 			}
+			int i = System.DateTime.DaysInMonth(System.Convert.ToInt32(sAnnee), sPer == "0" ? 12 : System.Convert.ToInt32(sPer));
 			//traitement pour le cas des periodes commencant par 0 : 0 et voir les 12 derniers mois
 			if (sPer == "0")
 				sPer = "12";
@@ -185,7 +181,7 @@ namespace FICHSUP.metier
             switch (sDate.Length)
             {
                 case 6:
-                    date = new DateTime(Convert.ToInt32(sDate.Substring(4, 2)), Convert.ToInt32(sDate.Substring(2, 2)), System.Convert.ToInt32(sDate.Substring(0, 2)));
+                    date = new DateTime(System.Globalization.CultureInfo.CurrentCulture.Calendar.ToFourDigitYear(Convert.ToInt32(sDate.Substring(4, 2))), Convert.ToInt32(sDate.Substring(2, 2)), System.Convert.ToInt32(sDate.Substring(0, 2)));
                     break;
                 case 8:
                     // Trim only strips '/' and '-' at the ends; an 8-character string with inner

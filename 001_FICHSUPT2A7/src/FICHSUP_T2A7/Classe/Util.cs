@@ -191,9 +191,9 @@ namespace FICHSUP_T2A7.Classe
                         int gridCol = 0;
                         int tableCol = 0;
                         int columnsWithWidth = 0;
-                        int[] gridindex = new int[20];
-                        int[] tableindex = new int[20];
-                        float[] colwidth = new float[20];
+                        int[] gridindex = new int[dt.Columns.Count];
+                        int[] tableindex = new int[dt.Columns.Count];
+                        float[] colwidth = new float[dt.Columns.Count];
 
                         foreach (DataColumn dc in dt.Columns)
                         {
@@ -219,7 +219,7 @@ namespace FICHSUP_T2A7.Classe
                             foreach (int i in tableindex)
                             {
                                 SizeF sz = grfx.MeasureString(oDataGrid.TableStyles[tableName].GridColumnStyles[i].HeaderText, f);
-                                colwidth[columnsWithWidth] = sz.Width * (1 + 2 / sz.Width);
+                                colwidth[columnsWithWidth] = sz.Width + 2;
                                 columnsWithWidth++;
                             }
                             // mesure données
@@ -233,7 +233,7 @@ namespace FICHSUP_T2A7.Classe
                                         string csData = o.ToString();
                                         Font drawFont = oDataGrid.Font;
                                         SizeF sz = grfx.MeasureString(csData, drawFont);
-                                        float newWidth = sz.Width * (1 + 2 / sz.Width);
+                                        float newWidth = sz.Width + 2;
                                         if (colwidth[columnsWithWidth] < newWidth)
                                         {
                                             colwidth[columnsWithWidth] = newWidth;
@@ -251,6 +251,7 @@ namespace FICHSUP_T2A7.Classe
                                 oDataGrid.TableStyles[tableName].GridColumnStyles[i].Width = Convert.ToInt32(colwidth[columnsWithWidth]);
                                 columnsWithWidth++;
                             }
+                            grfx.Dispose();
                         }
                     }
                     catch{throw;};
@@ -318,7 +319,7 @@ namespace FICHSUP_T2A7.Classe
                                 foreach (int i in tableindex)
                                 {
                                     SizeF sz = grfx.MeasureString(oDataGrid.TableStyles[tableName].GridColumnStyles[i].HeaderText, f);
-                                    colwidth[columnsWithWidth] = sz.Width * (1 + 2 / sz.Width);
+                                    colwidth[columnsWithWidth] = sz.Width + 2;
                                     columnsWithWidth++;
                                 }
                                 // mesure données
@@ -332,7 +333,7 @@ namespace FICHSUP_T2A7.Classe
                                             string csData = o.ToString();
                                             Font drawFont = oDataGrid.Font;
                                             SizeF sz = grfx.MeasureString(csData, drawFont);
-                                            float newWidth = sz.Width * (1 + 2 / sz.Width);
+                                            float newWidth = sz.Width + 2;
                                             if (colwidth[columnsWithWidth] < newWidth)
                                             {
                                                 colwidth[columnsWithWidth] = newWidth;
@@ -364,6 +365,7 @@ namespace FICHSUP_T2A7.Classe
                                     oDataGrid.TableStyles[tableName].GridColumnStyles[i].Width =  Convert.ToInt32(colwidth[columnsWithWidth]);
                                     columnsWithWidth++;
                                 }
+                                grfx.Dispose();
                                   
                             }
 
@@ -696,11 +698,11 @@ namespace FICHSUP_T2A7.Classe
                             NomCheckedListBox = (CheckedListBox)LoadRefNewVersionFichSup(NomCheckedListBox, PathRefLstFicSTC, sFiltre,sValeur, sAffiche, null, false);
                         }
                     
-                        ChargementValListe(ref NomCheckedListBox, bSTC);
                         if (NomCheckedListBox == null)
                         {
                             throw new System.NullReferenceException("Impossible de fournir la liste des fichiers.");
                         }
+                        ChargementValListe(ref NomCheckedListBox, bSTC);
                     }
                     catch{throw;}
                 
@@ -734,7 +736,10 @@ namespace FICHSUP_T2A7.Classe
                         string[] Fichier = sMaListeFichexml.Split(';');
                         foreach (string aFichier in Fichier)
                         {
-                            NomCheckedListBox.SetItemChecked(NomCheckedListBox.FindString(aFichier, -1), true);
+                            // un fichier absent de la liste de référence n'est pas coché
+                            int iIndex = NomCheckedListBox.FindString(aFichier, -1);
+                            if (iIndex != -1)
+                                NomCheckedListBox.SetItemChecked(iIndex, true);
                         }
                     }
                     catch { throw; }
@@ -965,6 +970,7 @@ namespace FICHSUP_T2A7.Classe
                             if (sMontant == "0") { sReturnMontant = "0"; }
                             else
                             {
+                                sMontant = sMontant.PadLeft(3, '0');
                                 sReturnMontant = sMontant.Substring(0, sMontant.Length - 2);
                                 sReturnMontant = sReturnMontant + "," + sMontant.Substring(sMontant.Length - 2, 2);
                             }
@@ -986,6 +992,7 @@ namespace FICHSUP_T2A7.Classe
                                         if (sMontant == "0") { sReturnMontant = "0"; }
                                         else
                                         {
+                                            sMontant = sMontant.PadLeft(NbAVirgule + 1, '0');
                                             sReturnMontant = sMontant.Substring(0, sMontant.Length - NbAVirgule);
                                             sReturnMontant = sReturnMontant + "," + sMontant.Substring(sMontant.Length - NbAVirgule, NbAVirgule);
                                         }

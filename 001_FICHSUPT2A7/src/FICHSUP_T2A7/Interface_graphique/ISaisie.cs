@@ -365,6 +365,11 @@ namespace FICHSUP_T2A7.Interface_graphique
 				nomchamp = this._Table.Columns[0].ColumnName;
 				OuvrirFenSaisie(TypeTrt);
 
+				// The list is reloaded first, so the cursor is then set in the table shown.
+				this._Table = RecupBase(_PathApp,_NomTable,_Periode,_Annee,_NomRefFic,_NomTableRefFic,_NomRef,_NomTableRef,_Numcol,_IndexFic,_PosTyp,_Key);
+
+				this._Table.DefaultView.Sort = nomchamp + " DESC";
+
 				//--------------------------------------------
 				// On retrouve le noenreg dans le nouveau datagrid
 				DataView temp = new DataView(this._Table);
@@ -372,16 +377,10 @@ namespace FICHSUP_T2A7.Interface_graphique
 				DataRowView[] foundRows;
 				foundRows = temp.FindRows(noEnr);
 				// The record is found again by its key value, not by its old row index, because
-				// opening the entry dialog can change the table's row order. temp.Find returns -1
-				// when the key is no longer present.
-				temp = new DataView(this._Table, "", nomchamp , DataViewRowState.CurrentRows);
+				// opening the entry dialog can change the table's row order. The view is sorted
+				// as the grid is (descending key).
+				temp = new DataView(this._Table, "", nomchamp + " DESC", DataViewRowState.CurrentRows);
 				this.dataGrid1.CurrentRowIndex = temp.Find(noEnr);
-
-				// The reload happens after the cursor is set, so the cursor points into the
-				// previous table contents and the reload may move it again.
-				this._Table = RecupBase(_PathApp,_NomTable,_Periode,_Annee,_NomRefFic,_NomTableRefFic,_NomRef,_NomTableRef,_Numcol,_IndexFic,_PosTyp,_Key);
-
-				this._Table.DefaultView.Sort = nomchamp + " DESC";
 			}
 			catch(Exception ex)
 			{
@@ -406,14 +405,14 @@ namespace FICHSUP_T2A7.Interface_graphique
 				return;
 			}
 
-			//--------------------------------------------
-			//Verification du Numéro FINESS" (On est sur que l'utilisateur a saisi un numero finess)
-			try{MonObjFmt.VerifFmtFiness(_Finess);}
-			catch(System.FormatException except)
-			{throw new System.Exception("Veuillez saisir le N° FINESS."+Environment.NewLine+except.Message);}
-
 			try
 			{
+				//--------------------------------------------
+				//Verification du Numéro FINESS" (On est sur que l'utilisateur a saisi un numero finess)
+				try{MonObjFmt.VerifFmtFiness(_Finess);}
+				catch(System.FormatException except)
+				{throw new System.Exception("Veuillez saisir le N° FINESS."+Environment.NewLine+except.Message);}
+
 				string valeur = this.dataGrid1[this.dataGrid1.CurrentRowIndex,0].ToString();
 				string vperiode = this.dataGrid1[this.dataGrid1.CurrentRowIndex,1].ToString();
 				// ToString never returns null here, so an empty cell gives an empty string, not

@@ -76,6 +76,7 @@ namespace FICHSUP_T2A7.metier
 			}
 			catch( Exception )
 			{
+				reader.Close();
 				return null;
 			}
 
@@ -108,6 +109,7 @@ namespace FICHSUP_T2A7.metier
 			}
 			catch(Exception)
 			{
+				reader.Close();
 				return null;
 			}
 
@@ -556,8 +558,9 @@ namespace FICHSUP_T2A7.metier
                 for (int i = 0; i < nombre_enregistrement; i++)
                 {
 
-                    // The measurement is capped at 500 pixels of layout width.
-                    _sizeF = g.MeasureString(dataGrid1[i, col].ToString(), dataGrid1.Font, 500, format);//cette méthode renvoie l'espace(largeur) que prend la chaine de caractères fournie en parametre
+                    // The measurement is capped at 500 pixels of layout width; the widest value is kept.
+                    SizeF sizeLigne = g.MeasureString(dataGrid1[i, col].ToString(), dataGrid1.Font, 500, format);
+                    if (sizeLigne.Width > _sizeF.Width) _sizeF = sizeLigne;//cette méthode renvoie l'espace(largeur) que prend la chaine de caractères fournie en parametre
                     //on peut imposer aussi des limites d'affichage dans la DataGrid par exemple supérieur à 500, cela signifie que la largeur ne dépassera jamais 500
                 }
                 g.Dispose();
@@ -792,10 +795,10 @@ namespace FICHSUP_T2A7.metier
 		public void Cartouche(string Nomfichier, string sProduit, string sFiness, string sPeriode, string sAnnee)
 		{
 			FICHSUP.metier.CFonctions objetCFonctions = new FICHSUP.metier.CFonctions();
+			string[] dateTr = objetCFonctions.TrPeriodeToDate(sPeriode, sAnnee, "/");
 			// FileMode.Create starts a new report file, overwriting any previous one.
 			FileStream fs = new FileStream(Nomfichier, FileMode.Create);
 			StreamWriter sw = new StreamWriter(fs, System.Text.Encoding.Default);
-			string[] dateTr = objetCFonctions.TrPeriodeToDate(sPeriode, sAnnee, "/");
 			sw.WriteLine("");
 			sw.WriteLine("------------------------------------------------------------------");
 			sw.WriteLine("                                                          ");
@@ -1043,13 +1046,13 @@ namespace FICHSUP_T2A7.metier
                          EcritFichierLog(sNomLog, false,true, "- Lettre-clé : "+dtableregrpt.Rows[iCpt][0]+", nb d'occurences trouvées : "+dtableregrpt.Rows[iCpt][1]);
 					}
 
-                    req = objTrtBD.ReqCopieNouvEnr(sNomTableDest, dtable.Columns.Count, tabNomChamps, lim + 1, posdepart);
-					//on enregistre les enregistrements de la table d'import où les lettres cles sont distinctes dans la table sNomTableDest
-					if (!bd.doREQ_ACT(req))
-					{
-						throw (new System.Exception("Impossible de regrouper les enregistrements"));
-					}
+				}
 
+                req = objTrtBD.ReqCopieNouvEnr(sNomTableDest, dtable.Columns.Count, tabNomChamps, lim + 1, posdepart);
+				//on enregistre les enregistrements de la table d'import où les lettres cles sont distinctes dans la table sNomTableDest
+				if (!bd.doREQ_ACT(req))
+				{
+					throw (new System.Exception("Impossible de regrouper les enregistrements"));
 				}
 			}
 			else

@@ -360,8 +360,6 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
             string sPathBDConnectStr = "provider = Microsoft.Jet.OLEDB.4.0;Data Source=" + sPathBD;
 			AccesBD obdfmt=new AccesBD(sPathBDConnectStr);
 			string fichierformat=_PathApp+ConfigurationSettings.AppSettings[_TypeFic];
-			string[] sValChamp=RecupChamp();
-			string[] lstvaleur = {this.cmbTypeAutorisation.SelectedValue.ToString(), this.txtFinGeo.Text};
             string[] lstNomchamp = { "TYPAUTO", "FINESSGEO" };
             // Year and period are placed inside quoted SQL literals, so single quotes are doubled
             // to keep the literal closed.
@@ -373,6 +371,8 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			
 			try
 			{
+				string[] sValChamp=RecupChamp();
+				string[] lstvaleur = {this.cmbTypeAutorisation.SelectedValue.ToString(), this.txtFinGeo.Text};
 				string querystring;
 				// An empty record number together with row -1 means no row was selected, so the
 				// whole period is loaded.

@@ -341,13 +341,13 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
             //condition (combo base)
             string sPathFmt = _PathApp + System.Configuration.ConfigurationSettings.AppSettings[_TypeFic];
 
-            string[] sValeurCle = { this.cmbCodePrestation.SelectedValue.ToString()};
             string[] sChpCleRef = { "CODEPREST" };
             string sWHERE = " WHERE " + _NomFic + ".FINESS = Config.FINESS AND " +
                                          _NomFic + ".ANNEE = '" + _Annee + "' AND " +
                                          _NomFic + ".PERIODE = '" + _Periode + "'";
             try
             {
+                string[] sValeurCle = { this.cmbCodePrestation.SelectedValue.ToString()};
                 string sSQL;
                 // With no record number and no selected row, the query takes every row for the
                 // current FINESS, year and period. Otherwise it narrows to the record whose NOBS

@@ -369,11 +369,6 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			// Chemin du ficher de format.
 			 string format=this._PathApp+System.Configuration.ConfigurationSettings.AppSettings[this._TypeFic];
 
-			// Récupérer les nouvelles valeurs du contrôle
-			string[] nvValeur=RecupChamp();
-
-			// Initialiser la Liste des champs que l'on récupère pour le test de pertinence :
-			string[] Fver={this.cmbCodePrestation.SelectedValue.ToString()};
 			// Initialiser la table des champs pour le test de pertinence des données :
 			string[] colIndice={"CODEPREST"};
 
@@ -384,6 +379,11 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 
 			try
 			{
+				// Récupérer les nouvelles valeurs du contrôle
+				string[] nvValeur=RecupChamp();
+
+				// Initialiser la Liste des champs que l'on récupère pour le test de pertinence :
+				string[] Fver={this.cmbCodePrestation.SelectedValue.ToString()};
 
 				// Récupérer la table à charger pour le traitement
 				string toDo;

@@ -609,7 +609,6 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 
 			string sRefPathBDAPP = _PathApp + ConfigurationSettings.AppSettings["bd"];
 		
-			string sTypMat = this.cmbTypMateriel.SelectedValue.ToString();
 			string sSelect;
 
 			string sStrCnx = "provider = Microsoft.Jet.OLEDB.4.0;Data Source=" + sRefPathBDAPP;
@@ -629,6 +628,7 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			//Vérification valeurs décimales entrées
 			try
 			{
+				string sTypMat = this.cmbTypMateriel.SelectedValue.ToString();
 				// Empty or partial cents boxes must be completed before RecupChamp builds the cent
 				// amounts.
 				oMet.RemplApVirg(this.txtValFTN, this.txtValFTNCent);

@@ -640,7 +640,6 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			string[]sNomChamps;
 
 			//Recupère les balises des champs qui apparaissent dans le DataRow
-			string[]sBalisesChamps={this.cmbCodeMedicament.SelectedValue.ToString()};
 			string[]sNomTblRef={"CODEUCD"};
 			string clef="";
 
@@ -660,6 +659,7 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 
 			try 
 			{
+				string[]sBalisesChamps={this.cmbCodeMedicament.SelectedValue.ToString()};
 				// This runs before RecupChamp and Concat so that both read the decimal boxes as
 				// completed by RemplApVirg.
 				oMet.RemplApVirg(this.txtPxMoy, this.txtPxMoyMil);

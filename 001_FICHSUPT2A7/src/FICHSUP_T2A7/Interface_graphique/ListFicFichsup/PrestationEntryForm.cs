@@ -336,12 +336,8 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 	    
             string strDefaultformatPath = _PathApp + System.Configuration.ConfigurationSettings.AppSettings[this._TypeFic];
 
-            string[] tabValueChamp = RecupChamp();
-
-            string[] tabValueCodePrestaRef;
             string[] tabNomchamps;
-            //* definition des valeurs et des noms de champs pour le test d'unicité
-            tabValueCodePrestaRef = new string[] { cmbCodePrestation.SelectedValue.ToString() };
+            //* definition des noms de champs pour le test d'unicité
             tabNomchamps = new string[] { "CODEPREST" };
 
             // The join to the Config table restricts rows to the FINESS stored in Config; year and
@@ -351,6 +347,9 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
             
             try
             {
+                string[] tabValueChamp = RecupChamp();
+                //* valeurs pour le test d'unicité
+                string[] tabValueCodePrestaRef = new string[] { cmbCodePrestation.SelectedValue.ToString() };
                 string strCmd;
                 // No record key and no current row means a new entry, so the query loads every
                 // record for the facility, year and period; otherwise it narrows to the record

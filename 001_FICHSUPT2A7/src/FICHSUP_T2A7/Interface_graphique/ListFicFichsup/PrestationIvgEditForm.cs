@@ -354,8 +354,6 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			string sPath = _PathApp + ConfigurationSettings.AppSettings[_TypeFic];
 
 		   
-			string[] t = this.RecupChamp();
-
 			//valeurs et clés pour le test d'unicité
 			string[] ValCle;
 			// The uniqueness test covers only CODEIVG, inside the facility, year and period filter
@@ -366,8 +364,6 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
             string sPeriode = this.oTrt.RechBDDParamByNom(_PathApp, sBDPeriode);
 			string sAnnee = this.oTrt.RechBDDParamByNom(_PathApp, sBDAnnee);
 
-			ValCle = new string[1] {this.cmbCodePrestationIVG.SelectedValue.ToString()};
-
 			//cas particulier où il faut créer une condition de recherche
 			//suiavnt le critère UT
 			string sC = " WHERE " + _NomFic + ".FINESS = Config.FINESS AND "+ _NomFic + ".ANNEE = '" + EchapperQuote(sAnnee) + "' AND " + _NomFic + ".PERIODE = '" + EchapperQuote(sPeriode) + "'";
@@ -375,7 +371,9 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			string req;			
 			try
 			{
-				
+				string[] t = this.RecupChamp();
+				ValCle = new string[1] {this.cmbCodePrestationIVG.SelectedValue.ToString()};
+
 				if (_NumEnr=="" && _LigCur==-1)
 				{
 					req = "SELECT " + _NomFic + ".* FROM " + _NomFic +" ,Config " + sC;

@@ -514,7 +514,6 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			string[] aNomCle;
 
 			aValCle=new string[1];
-			aValCle[0]=cmbCodeProthese.SelectedValue.ToString();
 			aNomCle=new string[1];
 			aNomCle[0]="CODEPROT";
 			// Joins the device table to Config on FINESS and limits it to the current year and
@@ -525,6 +524,7 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 				".PERIODE = '"+EchapperSql(_Periode)+"'";
 			try 
 			{
+				aValCle[0]=cmbCodeProthese.SelectedValue.ToString();
 				// Normalises the decimal boxes before the values are read, because RecupChamp and
 				// Concat both depend on the decimal box contents.
 				oMet.RemplApVirg(tbxNbProthese1,tbxNbProtheseMil1);

@@ -298,8 +298,8 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
 
         private void quateviaCBPeriodeVisu_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            // SelectedValue is null while nothing is selected, and ToString would then throw.
-            this._PERIODEVISU = quateviaCBPeriodeVisu.SelectedValue.ToString();
+            // SelectedValue is null while nothing is selected, which gives an empty period.
+            this._PERIODEVISU = Convert.ToString(quateviaCBPeriodeVisu.SelectedValue);
         }
 
     }

@@ -446,11 +446,10 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
                 ChargerAnnee();
 
                 // These reads must follow ChargerPeriode and ChargerAnnee. A combo with no
-                // matching selection throws here, and the catch below only writes to the console,
-                // so the remaining steps are skipped.
+                // matching selection gives an empty value, to be chosen in the list.
                 _Finess = txtFINESS.Text;
-                _Periode = cmbPeriode.SelectedValue.ToString();
-                _Annee = cmbAnnee.SelectedValue.ToString();
+                _Periode = Convert.ToString(cmbPeriode.SelectedValue);
+                _Annee = Convert.ToString(cmbAnnee.SelectedValue);
 
                 // The handlers are attached only after the combos are loaded, so the loading
                 // itself does not overwrite the fields.
@@ -1025,7 +1024,7 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
                 panier.NumeroArchive = "0";
 
                 //Si periode Test = pas de periode en envoie du panier
-                string sPeriode = sCheminFichier.Split('.')[2];
+                string sPeriode = sCheminFichier.Substring(sCheminFichier.LastIndexOf("\\") + 1).Split('.')[2];
 
                 if (sPeriode == "00")
                 {
@@ -1551,7 +1550,7 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
                 }
                 else
                 {
-                    s += "Les codes suivants n'existent pas dans la base, ils ne sont pas exportés" + System.Environment.NewLine;
+                    s += "Les codes suivants n'existent pas dans la base" + System.Environment.NewLine;
                     for (int i = 0; i < DT.Rows.Count; i++)
                     {
                         // Every column is logged here, joined with ";". The trailing separator is

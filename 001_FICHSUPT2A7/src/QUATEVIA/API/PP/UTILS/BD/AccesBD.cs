@@ -43,8 +43,7 @@ namespace QUATEVIA.API.PP.UTILS.BD
             string szWorkingDirectory = F1.DirectoryName;
             string _FichierHGAPMSI = szWorkingDirectory + ConfigurationSettings.AppSettings["bd"];
             string szConnexion = "provider = Microsoft.Jet.OLEDB.4.0;" + "Data Source=" + _FichierHGAPMSI;
-            sConnectionBase = szConnexion;
-            return sConnectionBase;
+            return szConnexion;
         }
 
         /// <summary>
@@ -279,7 +278,7 @@ namespace QUATEVIA.API.PP.UTILS.BD
                             sCondition += sChampsCondition[i] + "=?";
                         else
                             sCondition += " AND " + sChampsCondition[i] + "=?";
-                        oParametres[i] = sValeursCondition[i];
+                        oParametres[i] = ValeurCondition(sValeursCondition[i]);
                     }
                 }
                 string sRequete = "DELETE FROM " + sNomTable + " WHERE " + sCondition;
@@ -362,7 +361,7 @@ namespace QUATEVIA.API.PP.UTILS.BD
                         {
                             sCondition += " AND " + sChampsCondition[i] + "=?";
                         }
-                        oParametres[sChamps.Length + i] = sValeursCondition[i];
+                        oParametres[sChamps.Length + i] = ValeurCondition(sValeursCondition[i]);
                     }
                 }
                 string sRequete = "UPDATE " + sNomTable + " SET " + sValeur + " WHERE " + sCondition;
