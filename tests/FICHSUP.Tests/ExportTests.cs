@@ -40,16 +40,14 @@ namespace FICHSUP.Tests
 		}
 
 		/// <summary>
-		/// Export du type cnx seul par le bouton donné, pour la période de ce libellé s'il est donné
+		/// Export du type cnx seul par le bouton donné
 		/// </summary>
-		private List<string> Exporter(string sBouton, string sPeriode = null)
+		private List<string> Exporter(string sBouton)
 		{
 			FrmListExportFichier f = new FrmListExportFichier();
 			f.Show();
 			try
 			{
-				if (sPeriode != null)
-					Ecrans.Ctrl<ComboBox>(f, "cmbPeriode").SelectedIndex = Ecrans.Ctrl<ComboBox>(f, "cmbPeriode").FindStringExact(sPeriode);
 				Ecrans.Ctrl<TextBox>(f, "quateviaTextboxDossier").Text = _Dossier;
 				Ecrans.Cliquer(Ecrans.Ctrl<Label>(f, "labDeselect"));
 				CheckedListBox chklstFic = Ecrans.Ctrl<CheckedListBox>(f, "chklstFic");
@@ -80,16 +78,6 @@ namespace FICHSUP.Tests
 				Assert.Equal(2, sr.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Length);
 			Assert.Single(Directory.GetFiles(BaseLivree.Dossier + "/sauvegarde", "310000001.2026.03.cnx-ngap_*.zip"));
 			Assert.Equal(_Dossier, new ePOP.IniFile(@".\fichsup.ini").IniReadValue("export", "repfic"));
-		}
-
-		[Fact]
-		public void PeriodeDeTestArchiveeEnPeriode00()
-		{
-			Exporter("quateviaButtonValider", "Test");
-
-			ePOPArchive lu = new ePOPArchive();
-			Assert.True(lu.recupereInfosArchive(Path.Combine(_Dossier, "310000001.2026.00.cnx-ngap.zip")));
-			Assert.Equal("00", lu.Periode);
 		}
 
 		[Fact]

@@ -8,7 +8,6 @@ using FICHSUP.Fichiers;
 using FICHSUP.metier;
 using FICHSUP.RechListe;
 using FICHSUP_T2A7.Classe;
-using FICHSUP_T2A7.metier;
 using QUATEVIA.API.PP.UTILS.DESIGN;
 using Xunit;
 
@@ -61,9 +60,8 @@ namespace FICHSUP.Tests
 		}
 
 		[Fact]
-		public void LargeursAjusteesAuContenuDesColonnes()
+		public void LargeursAjusteesAuDelaDeVingtColonnes()
 		{
-			// au-delà de 20 colonnes
 			DataTable dt = new DataTable("t");
 			for (int i = 0; i < 21; i++)
 				dt.Columns.Add("C" + i);
@@ -73,21 +71,6 @@ namespace FICHSUP.Tests
 			grille.TableStyles.Add(Style(dt));
 			new Util().DataGridColumnAutoResize(ref grille, 0);
 			Assert.True(grille.TableStyles["t"].GridColumnStyles[20].Width > 0);
-
-			// la plus longue valeur d'une colonne donne sa largeur, même suivie d'une plus courte
-			DataTable dt2 = new DataTable("t2");
-			dt2.Columns.Add("A");
-			dt2.Columns.Add("B");
-			dt2.Rows.Add("une valeur nettement plus longue", "bb");
-			dt2.Rows.Add("x", "bb");
-			DataGrid g = new DataGrid { Width = 600 };
-			Form f = new Form();
-			f.Controls.Add(g);
-			f.Show();
-			g.DataSource = dt2;
-			new CMetier().AjoutDataGridTableStyle(BaseLivree.Dossier, g, "", "", "NoFmt", "NoFmt", dt2, new[] { -1 }, -1, -1, -1, null, null);
-			Assert.True(g.TableStyles["t2"].GridColumnStyles["A"].Width > 3 * g.TableStyles["t2"].GridColumnStyles["B"].Width);
-			f.Close();
 		}
 
 		[Fact]

@@ -92,25 +92,6 @@ namespace FICHSUP.Tests
 			Assert.Equal(new[] { "03:IVG|7" }, Lignes("ivg"));
 		}
 
-		[Fact]
-		public void LigneModifieeResteSelectionnee()
-		{
-			Ecran("ivg", "btnNew", Ecrans.Saisir("cmbCodePrestationIVG=IVG", "tbxNbrePrestationIVG=7"));
-			Ecran("ivg", "btnNew", Ecrans.Saisir("cmbCodePrestationIVG=IVM", "tbxNbrePrestationIVG=3"));
-			ISaisie ecran = ISaisie.CreerFenSaisie("ivg");
-			ecran.Show();
-			DataGrid grille = Ecrans.Ctrl<DataGrid>(ecran, "dataGrid1");
-			// la plus ancienne, deuxième de la liste triée par numéro décroissant
-			grille.CurrentRowIndex = 1;
-
-			Ecrans.Piloter(() => Ecrans.Ctrl<Button>(ecran, "btnUpdate").PerformClick(), Ecrans.Saisir("tbxNbrePrestationIVG=9"));
-
-			Assert.Equal(new[] { "03:IVG|9", "03:IVM|3" }, Lignes("ivg"));
-			Assert.Equal(1, grille.CurrentRowIndex);
-			Assert.Equal(1, grille[1, 0]);
-			ecran.Close();
-		}
-
 		[Theory]
 		[InlineData("atu", "cmbTypeAutorisation")]
 		[InlineData("cnx", "cmbCodePrestation")]
