@@ -51,14 +51,6 @@ namespace FICHSUP.Tests
 			Assert.Equal("12,34", new Util().MaskMontant("1234"));
 		}
 
-		private static DataGridTableStyle Style(DataTable dt)
-		{
-			DataGridTableStyle ts = new DataGridTableStyle { MappingName = dt.TableName };
-			foreach (DataColumn dc in dt.Columns)
-				ts.GridColumnStyles.Add(new DataGridTextBoxColumn { MappingName = dc.ColumnName, HeaderText = dc.ColumnName, Width = 50 });
-			return ts;
-		}
-
 		[Fact]
 		public void LargeursAjusteesAuDelaDeVingtColonnes()
 		{
@@ -68,7 +60,10 @@ namespace FICHSUP.Tests
 			dt.Rows.Add(Enumerable.Range(0, 21).Select(i => (object)("v" + i)).ToArray());
 			QUATEVIADataGrid grille = new QUATEVIADataGrid();
 			grille.DataSource = dt;
-			grille.TableStyles.Add(Style(dt));
+			DataGridTableStyle ts = new DataGridTableStyle { MappingName = dt.TableName };
+			foreach (DataColumn dc in dt.Columns)
+				ts.GridColumnStyles.Add(new DataGridTextBoxColumn { MappingName = dc.ColumnName, HeaderText = dc.ColumnName, Width = 50 });
+			grille.TableStyles.Add(ts);
 			new Util().DataGridColumnAutoResize(ref grille, 0);
 			Assert.True(grille.TableStyles["t"].GridColumnStyles[20].Width > 0);
 		}
