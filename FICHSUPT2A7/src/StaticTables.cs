@@ -1,10 +1,8 @@
 using System.Collections;
-using System.Xml.Serialization;
-using System.Windows.Forms;
 
 internal class StaticTables {
 	/// <summary>
-	/// All ten start null; each must be assigned before first use.
+	/// Codes de mois ("01" à "12", "0") de CFonctions.CalculMoisPrec ; nul jusqu'à son premier appel.
 	/// </summary>
-	internal static Hashtable Buckets,Slots,Records,Items,Mappings,Indexes,Groups,Sets,Pools,Tables;
+	internal static Hashtable CodesMois;
 }

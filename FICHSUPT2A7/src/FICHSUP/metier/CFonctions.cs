@@ -271,7 +271,7 @@ namespace FICHSUP.metier
         {
             // Lookup table, built once and shared, from two-digit month codes to 0-11, with "0"
             // mapped to 12; single digits like "3" are not keys and give null.
-            if (StaticTables.Groups == null)
+            if (StaticTables.CodesMois == null)
             {
                 Hashtable hash = new Hashtable(28,(float)0.5);
                 hash.Add("01", 0);
@@ -287,17 +287,17 @@ namespace FICHSUP.metier
                 hash.Add("11", 10);
                 hash.Add("12", 11);
                 hash.Add("0", 12); 
-                StaticTables.Groups = hash;
+                StaticTables.CodesMois = hash;
             }
             if (!IsInteger(an))
                 return null;
             if (!IsInteger(mois))
                 return null;
-            if (mois == null || StaticTables.Groups[mois] == null)
+            if (mois == null || StaticTables.CodesMois[mois] == null)
                 return null;
 
             String strReturn;
-            switch ((int)StaticTables.Groups[mois])
+            switch ((int)StaticTables.CodesMois[mois])
             {
                 case 0:
                     // January goes back to December of the year before, e.g. "01", "2022" gives
