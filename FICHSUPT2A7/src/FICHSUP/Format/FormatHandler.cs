@@ -189,7 +189,7 @@ namespace FICHSUP.Format
                         string[] tLigSplit = fmtDBF.Split(';');
                         i++;
                         fmtDBF = "col" + i + "=" + tLigSplit[0] + " Char Width " + tLigSplit[2];
-                        fs.WriteLine(fmtDBF); ;
+                        fs.WriteLine(fmtDBF);
                     }
                 } while (fmtDBF != null);
                 if (!File.Exists(sFicIni))

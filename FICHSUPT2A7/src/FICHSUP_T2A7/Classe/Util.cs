@@ -293,7 +293,7 @@ namespace FICHSUP_T2A7.Classe
                             int columnsWithWidth = 0;
                             int[] gridindex = new int[dt.Columns.Count];
                             int[] tableindex = new int[dt.Columns.Count];
-                            float[] colwidth = new float[dt.Columns.Count]; ;
+                            float[] colwidth = new float[dt.Columns.Count];
                             float[] antcolwidth = new float[dt.Columns.Count];
 
                             foreach (System.Data.DataColumn dc in dt.Columns)

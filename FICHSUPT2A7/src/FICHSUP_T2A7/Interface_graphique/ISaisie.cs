@@ -396,7 +396,6 @@ namespace FICHSUP_T2A7.Interface_graphique
 			//Chaine de connexion à la base
 			string chemincomplet = _PathApp+System.Configuration.ConfigurationSettings.AppSettings["bd"];
 			string strcnx = "provider = Microsoft.Jet.OLEDB.4.0;Data Source=" + chemincomplet;
-			new AccesBD(strcnx);
 
 			// Checked before the FINESS check so that an empty grid gives a simple message.
 			if(this.dataGrid1.CurrentRowIndex < 0 || this._Table.DefaultView.Count == 0)

@@ -715,7 +715,6 @@ namespace FICHSUP_T2A7.metier
 		{
 			// Append adds to an existing log. Otherwise FileMode.Create truncates it. The stream
 			// is opened and closed on every call, so each line is flushed immediately.
-			new FileInfo(fichier);
 			FileStream fs;
 			if (Append)
 			{

@@ -111,7 +111,7 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			// LoadRef returns the combo to use. It must run before lblLib is set, so the label
 			// shows the loaded text.
 			this.cmbCodePrestation = (ComboBox)oMet.LoadRef(cmbCodePrestation ,rF,nomTable,EntreeOuSortieMCLF);
-			this.lblLib.Text=(string)cmbCodePrestation.Text;
+			this.lblLib.Text=cmbCodePrestation.Text;
 
 			// Récupère le FINESS, la période et l'année
 			string n1="FINESS",n2="Periode",n3="Annee";
@@ -137,7 +137,7 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 				if(eTypeTrt==ISaisie.eRetourTrt.MiseAJour)
 				{
 					RemplirTextBoxes(oTrt.ChgtMAJ(stringConex ,_NomFic, _NumEnr ));
-					this.lblLib.Text=(string)cmbCodePrestation.Text;
+					this.lblLib.Text=cmbCodePrestation.Text;
 				}
  
 			}  
@@ -351,9 +351,9 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			t[1]=_TypeFic;
 			t[2]=_Annee;
 			t[3]=_Periode;
-			t[4]=(string)cmbCodePrestation.SelectedValue.ToString();
-			t[5]=(string)txtNbreActPH.Text;
-			t[6]=(string)txtNbTot.Text;
+			t[4]=cmbCodePrestation.SelectedValue.ToString();
+			t[5]=txtNbreActPH.Text;
+			t[6]=txtNbTot.Text;
 			return t;
 		}
 	private void btnOK_Click(object sender, System.EventArgs e)

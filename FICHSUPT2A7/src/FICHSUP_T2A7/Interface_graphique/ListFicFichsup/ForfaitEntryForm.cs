@@ -74,9 +74,9 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			_PathApp = sPathApp;
 			_NomKey = "NOBS";
 			this.Text = "Saisie : " + this._LibelleFic;
-			string sPathBD = sPathApp + (string) System.Configuration.ConfigurationSettings.AppSettings["bd"];
+			string sPathBD = sPathApp + System.Configuration.ConfigurationSettings.AppSettings["bd"];
 			string sCnx= "provider = Microsoft.Jet.OLEDB.4.0;Data Source=" + sPathBD;
-			string sPathXML = _PathApp + (string) System.Configuration.ConfigurationSettings.AppSettings[_TypeFic];
+			string sPathXML = _PathApp + System.Configuration.ConfigurationSettings.AppSettings[_TypeFic];
 			string sTableauXML = "champ";
 
 			_dtFormat = oFmt.ReadXmlToDatatable(sPathXML,sTableauXML);
@@ -339,10 +339,10 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 		{
 			metier.CMetier oMet = new metier.CMetier();
 			string _sTablePath = "Config";
-			string sPathBD = _PathApp + (string) System.Configuration.ConfigurationSettings.AppSettings["bd"];
+			string sPathBD = _PathApp + System.Configuration.ConfigurationSettings.AppSettings["bd"];
 			string sCnx= "provider = Microsoft.Jet.OLEDB.4.0;Data Source=" + sPathBD;
 			QUATEVIA.API.PP.UTILS.BD.AccesBD a = new QUATEVIA.API.PP.UTILS.BD.AccesBD(sCnx);
-			string sPathXML = _PathApp + (string) System.Configuration.ConfigurationSettings.AppSettings[_TypeFic];
+			string sPathXML = _PathApp + System.Configuration.ConfigurationSettings.AppSettings[_TypeFic];
 			string[] sVal = RecupChamp();
 			string[] sIdTechnique = {"NoCode"}; 
 			string[] sIdMetier = {"NoCode"}; 

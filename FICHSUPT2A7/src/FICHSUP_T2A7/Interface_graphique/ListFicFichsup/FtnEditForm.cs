@@ -503,7 +503,7 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			// two counts at 6 each. Changing any width or the order makes the record fail the
 			// format check.
 			sEnr += sEnr + _Finess.PadRight(9) +
-				((String)_TypeFic).PadRight(3) +
+				_TypeFic.PadRight(3) +
 				_Annee.PadRight(4) +
 				_Periode.PadRight(2);
 			// Finess automate
