@@ -767,10 +767,10 @@ namespace FICHSUP_T2A7
 
         private void menuItem1_Click(object sender, EventArgs e)
         {
-            Form1 oFrom = new Form1();
+            Form1 oForm = new Form1();
             
-            oFrom.MdiParent = this;
-            oFrom.Show();
+            oForm.MdiParent = this;
+            oForm.Show();
         }
 
 		private void FichierSTD_Click(object sender, System.EventArgs e)

@@ -15,7 +15,7 @@ namespace FICHSUP.Fichiers
     {
         #region attributs
         private XmlTextReader xtr;
-        private int sIndex;
+        private int iIndex;
         private string sNomElem;
         private string sAttributs;
         private string sType;
@@ -24,8 +24,8 @@ namespace FICHSUP.Fichiers
         #region Accesseurs
         public int Index
         {
-            get { return sIndex; }
-            set { sIndex = value; }
+            get { return iIndex; }
+            set { iIndex = value; }
         }
         public string NomElem
         {
@@ -242,7 +242,7 @@ namespace FICHSUP.Fichiers
 
 
                 int la;
-                bool bool1;
+                bool bRemonte;
                 // fin1 turns on when an element repeats the name of the last closed element, so
                 // repeated list items are not recorded again.
                 bool fin1 = false;
@@ -301,12 +301,12 @@ namespace FICHSUP.Fichiers
                                     FXmlRef[i - 1].Type = "Champ" + FXmlRef[i - 1].Index;
                                     int kres = 1;
                                     la = 1;
-                                    bool1 = true;
-                                    while (bool1)
+                                    bRemonte = true;
+                                    while (bRemonte)
                                     {
                                         // Looks back kres records for the nearest one exactly one
                                         // level shallower, which is taken as the parent.
-                                        if (Convert.ToInt32(FXmlRef[i - la - kres].Index) == Convert.ToInt32(FXmlRef[i - la].Index) - 1)
+                                        if (FXmlRef[i - la - kres].Index == FXmlRef[i - la].Index - 1)
                                         {
                                             // The container is the parent's element name.
                                             FXmlRef[i - la].Conteneur = FXmlRef[i - la - kres].NomElem;
@@ -318,7 +318,7 @@ namespace FICHSUP.Fichiers
                                             // a container; the root has an empty one.
                                             if (FXmlRef[i - la - kres].Conteneur != null)
                                             {
-                                                bool1 = false;
+                                                bRemonte = false;
                                             }
                                             else
                                             {
