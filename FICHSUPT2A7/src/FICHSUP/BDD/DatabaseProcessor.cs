@@ -452,18 +452,18 @@ namespace FICHSUP.BDD
 		/// Génère la requête de regroupement pour calculs en base
 		/// </summary>
 		/// <param name="TableNames">liste des champs de la table</param>
-		/// <param name="sNbEnr">nombre de champs dans la table</param>
+		/// <param name="iNbEnr">nombre de champs dans la table</param>
 		/// <param name="sNomTable">nom de la table</param>
 		/// <param name="posdepart">position du premier champ à prendre en compte (hors champs constants)</param>
 		/// <param name="lim">dernière position du dernier champ à prendre en compte (hors champs constants)</param>
 		/// <returns></returns>
-		public string ReqRegrpt(string[] TableNames,int sNbEnr,string sNomTable,int  posdepart,int lim)
+		public string ReqRegrpt(string[] TableNames,int iNbEnr,string sNomTable,int  posdepart,int lim)
 		{
 			string sQuelque;//selection du select
 			int i;
 			sQuelque = "SELECT ";
 			//Premiere partie du select : SUM(W4_1ACT.NBREJ) AS sNBREJ, ......
-			for(i=posdepart;i<sNbEnr;i++)
+			for(i=posdepart;i<iNbEnr;i++)
 			{
 				if(i>posdepart)
 					sQuelque+=",";
@@ -477,9 +477,9 @@ namespace FICHSUP.BDD
 				{
 					if(TableNames[i]=="DERNIERPXACHAT")
 						sQuelque +="format(MIN("+TableNames[i]+"),'0') AS s"+TableNames[i];
-					else if(TableNames[i]=="PRIXMOYEN" && sNbEnr>7)
+					else if(TableNames[i]=="PRIXMOYEN" && iNbEnr>7)
 						sQuelque +="format(SUM("+TableNames[i]+"*"+TableNames[i+2]+")/SUM("+TableNames[i+2]+"),'0') AS s"+TableNames[i];
-					else if(TableNames[i]=="PRIXMOYEN" && sNbEnr==7)
+					else if(TableNames[i]=="PRIXMOYEN" && iNbEnr==7)
 						sQuelque +="format(SUM("+TableNames[i]+"*"+TableNames[i+1]+")/SUM("+TableNames[i+1]+"),'0') AS s"+TableNames[i];
 					else
 						sQuelque +="SUM("+TableNames[i]+") AS s"+TableNames[i];
@@ -1282,15 +1282,15 @@ namespace FICHSUP.BDD
 		public int[] RecupListTailleChamps(DataTable dtable,int iPosTaillRef)
 		{
 			CFonctions fonct = new CFonctions();
-			int[] sTailChps = new int[dtable.Rows.Count];
+			int[] iTailChps = new int[dtable.Rows.Count];
 			for(int i=0;i<dtable.Rows.Count;i++)
 			{
 				if(fonct.IsInteger(dtable.Rows[i][iPosTaillRef].ToString()))
-					sTailChps[i] = Convert.ToInt32(dtable.Rows[i][iPosTaillRef].ToString());
+					iTailChps[i] = Convert.ToInt32(dtable.Rows[i][iPosTaillRef].ToString());
 				else
 					throw(new Exception("Le champs"+dtable.Rows[i][iPosTaillRef].ToString()+" n'est pas un numérique."));
 			}
-			return sTailChps;
+			return iTailChps;
 		}
 	}
 }

@@ -910,11 +910,11 @@ namespace FICHSUP_T2A7.metier
 		/// Permet d'enregistrer le type de traitement choisi (stc ou pas)
 		/// </summary>
 		/// <param name="sPathApp"></param>
-		/// <param name="bSTC"></param>
-		public void SauvInfoSTC(string sPathApp, string bSTC)
+		/// <param name="sSTC"></param>
+		public void SauvInfoSTC(string sPathApp, string sSTC)
 		{
 			FICHSUP.BDD.DatabaseProcessor objTrtBD = new FICHSUP.BDD.DatabaseProcessor();
-			objTrtBD.CopieDataToBDD(sPathApp, "STC", bSTC);	
+			objTrtBD.CopieDataToBDD(sPathApp, "STC", sSTC);	
 		}
 
 
