@@ -97,12 +97,9 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
         throw new NullReferenceException("impossible de récupérer le format du fichier " + PathChamp);
 
       // extraction des infos finess, période et année saisis
-      string NomChpFiness = "FINESS";
-      string NomChpPeriode = "Periode";
-      string NomChpAnnee = "Annee";
-      _Finess = oTrt.RechBDDParamByNom(_PathApp, NomChpFiness);
-      _Periode = oTrt.RechBDDParamByNom(_PathApp, NomChpPeriode);
-      _Annee = oTrt.RechBDDParamByNom(_PathApp, NomChpAnnee);
+      _Finess = oTrt.RechBDDParamByNom(_PathApp, "FINESS");
+      _Periode = oTrt.RechBDDParamByNom(_PathApp, "Periode");
+      _Annee = oTrt.RechBDDParamByNom(_PathApp, "Annee");
       // In delete and update modes the boxes are filled from the existing record; in new-record
       // mode they stay empty.
       if (eTypeTrt == ISaisie.eRetourTrt.Suppression)

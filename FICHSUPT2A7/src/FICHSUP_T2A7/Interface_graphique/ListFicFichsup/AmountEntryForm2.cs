@@ -135,13 +135,10 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
             if (_dtFormat == null)
                 throw new NullReferenceException("impossible de récupérer le format du fichier " + sNomFichier);
 
-            string sNomFinessConfig = "FINESS";
-            string sNomPeriodeConfig = "Periode";
-            string sNomAnneeConfig = "Annee";
 
-            _Finess = oTrt.RechBDDParamByNom(_PathApp, sNomFinessConfig);
-            _Periode = oTrt.RechBDDParamByNom(_PathApp, sNomPeriodeConfig);
-            _Annee = oTrt.RechBDDParamByNom(_PathApp, sNomAnneeConfig);
+            _Finess = oTrt.RechBDDParamByNom(_PathApp, "FINESS");
+            _Periode = oTrt.RechBDDParamByNom(_PathApp, "Periode");
+            _Annee = oTrt.RechBDDParamByNom(_PathApp, "Annee");
 
                 // In delete mode the current values are also loaded, so the user can see what is
                 // about to be removed. A new record starts with empty boxes.
@@ -296,8 +293,8 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
         /// </remarks>
         public void RemplirTextBoxes(DataRow r)
         {
-            string iVal = "";
-            string iApVirg = "";
+            string sValAvVirgule = "";
+            string sValApVirgule = "";
 
             // If no record is found, a message is shown and the boxes stay empty. The dialog still
             // opens.
@@ -309,9 +306,9 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 
             // totalruhmco
             string ruhmcototal = r[5].ToString();
-            oMet.GestionChiffresApresVirgule(ruhmcototal, out iVal, out iApVirg, _nbChiffresApVirg, _ValDftApVirg);
-            txtUrg.Text = iVal;
-            txtUrgCent.Text = iApVirg;
+            oMet.GestionChiffresApresVirgule(ruhmcototal, out sValAvVirgule, out sValApVirgule, _nbChiffresApVirg, _ValDftApVirg);
+            txtUrg.Text = sValAvVirgule;
+            txtUrgCent.Text = sValApVirgule;
         }
 
         /// <summary>
@@ -320,24 +317,24 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
         /// </summary>
         private string Concat()
         {
-            string iConcat = "";
+            string sConcat = "";
 
             // Each field is padded to a fixed width, so every value keeps its offset in the string
             // even when FINESS, type, year or period is short. A null parameter would throw here.
-            iConcat += _Finess.PadRight(9);
-            iConcat += _TypeFic.PadRight(3);
-            iConcat += _Annee.PadRight(4);
-            iConcat += _Periode.PadRight(2);
+            sConcat += _Finess.PadRight(9);
+            sConcat += _TypeFic.PadRight(3);
+            sConcat += _Annee.PadRight(4);
+            sConcat += _Periode.PadRight(2);
             // The integer part is right-aligned in 10 characters, matching txtUrg.MaxLength. A
             // value this wide makes the string 9+3+4+2+10+2 = 30 characters, the fixed layout
             // passed to SaisieValide.
-            iConcat += txtUrg.Text.PadLeft(10);
+            sConcat += txtUrg.Text.PadLeft(10);
             // The cents are right-padded with _ValDftApVirg to _nbChiffresApVirg characters, so
             // "5" becomes "50". This matches the padding done in RecupChamp, so the validated
             // string and the stored value agree.
-            iConcat += txtUrgCent.Text.PadRight(_nbChiffresApVirg, _ValDftApVirg);
+            sConcat += txtUrgCent.Text.PadRight(_nbChiffresApVirg, _ValDftApVirg);
 
-            return iConcat;
+            return sConcat;
         }
 
         /// <summary>

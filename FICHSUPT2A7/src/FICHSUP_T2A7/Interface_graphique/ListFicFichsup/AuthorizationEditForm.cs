@@ -88,10 +88,9 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			if(_dtFormat == null)
 				throw new NullReferenceException("impossible de récupérer le format du fichier "+nomxmltopre);
 			
-			string str_fin="FINESS";string prd="Periode";string ann="Annee";
-			_Finess=oTrt.RechBDDParamByNom(_PathApp,str_fin);
-			_Periode=oTrt.RechBDDParamByNom(_PathApp,prd);
-			_Annee=oTrt.RechBDDParamByNom(_PathApp,ann);
+			_Finess=oTrt.RechBDDParamByNom(_PathApp,"FINESS");
+			_Periode=oTrt.RechBDDParamByNom(_PathApp,"Periode");
+			_Annee=oTrt.RechBDDParamByNom(_PathApp,"Annee");
 			
 			// The combo's items are replaced with those from the reference table named in config
 			// under "T"+_NomFic.

@@ -104,12 +104,9 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
                 throw new NullReferenceException("impossible de récupérer le format du fichier " + sNoeud);
             }
 
-            string sRac = "FINESS";
-            string sRac2 = "Periode";
-            string sRac3 = "Annee";
-            _Finess = oTrt.RechBDDParamByNom(_PathApp, sRac);
-            _Periode = oTrt.RechBDDParamByNom(_PathApp, sRac2);
-            _Annee = oTrt.RechBDDParamByNom(_PathApp, sRac3);
+            _Finess = oTrt.RechBDDParamByNom(_PathApp, "FINESS");
+            _Periode = oTrt.RechBDDParamByNom(_PathApp, "Periode");
+            _Annee = oTrt.RechBDDParamByNom(_PathApp, "Annee");
 
             
 

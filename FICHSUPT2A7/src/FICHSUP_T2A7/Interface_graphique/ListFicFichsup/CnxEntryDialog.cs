@@ -95,10 +95,9 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
             // the stored code.
             cmbCodePrestation = (ComboBox)oMet.LoadRef(cmbCodePrestation, sFichierRef, sListeRef, bValeurCode);
             this.lblLib.Text = this.cmbCodePrestation.Text;
-            String sA2 = "FINESS", sA3 = "Periode", sA4 = "Annee";		
-            _Finess = oTrt.RechBDDParamByNom(_PathApp,sA2);
-            _Periode = oTrt.RechBDDParamByNom(_PathApp,sA3);	
-            _Annee = oTrt.RechBDDParamByNom(_PathApp,sA4);
+            _Finess = oTrt.RechBDDParamByNom(_PathApp,"FINESS");
+            _Periode = oTrt.RechBDDParamByNom(_PathApp,"Periode");	
+            _Annee = oTrt.RechBDDParamByNom(_PathApp,"Annee");
 
 			if(eTypeTrt == ISaisie.eRetourTrt.Suppression)
             {

@@ -95,12 +95,9 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			if(_dtFormat == null) {
 				throw new System.NullReferenceException("impossible de récupérer le format du fichier "+sType);				
 			}
-			string sChampFiness = "FINESS";
-			string sChampPeriod = "Periode";
-			string sChampAnnee = "Annee";
-			_Finess = oTrt.RechBDDParamByNom(_PathApp,sChampFiness);
-			_Periode = oTrt.RechBDDParamByNom(_PathApp,sChampPeriod);
-			_Annee = oTrt.RechBDDParamByNom(_PathApp,sChampAnnee);
+			_Finess = oTrt.RechBDDParamByNom(_PathApp,"FINESS");
+			_Periode = oTrt.RechBDDParamByNom(_PathApp,"Periode");
+			_Annee = oTrt.RechBDDParamByNom(_PathApp,"Annee");
 
 			// Delete and update both prefill the fields from the stored record; only update also
 			// looks up the label. A new record starts empty.

@@ -114,10 +114,9 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			this.lblLib.Text=cmbCodePrestation.Text;
 
 			// Récupère le FINESS, la période et l'année
-			string n1="FINESS",n2="Periode",n3="Annee";
-			this._Finess=oTrt.RechBDDParamByNom(_PathApp,n1);
-			this._Periode=oTrt.RechBDDParamByNom(_PathApp,n2);
-			this._Annee=oTrt.RechBDDParamByNom(_PathApp,n3);
+			this._Finess=oTrt.RechBDDParamByNom(_PathApp,"FINESS");
+			this._Periode=oTrt.RechBDDParamByNom(_PathApp,"Periode");
+			this._Annee=oTrt.RechBDDParamByNom(_PathApp,"Annee");
 						
 	
 
@@ -386,12 +385,12 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 				string[] Fver={this.cmbCodePrestation.SelectedValue.ToString()};
 
 				// Récupérer la table à charger pour le traitement
-				string toDo;
+				string sRequete;
 				// An empty record number together with row -1 means a new entry. The whole period
 				// is then loaded instead of a single row.
 				if(_NumEnr=="" && _LigCur==-1)
 				{
-					toDo="SELECT "+this._NomFic+".* FROM "+ this._NomFic+" ,Config "+whereClause;
+					sRequete="SELECT "+this._NomFic+".* FROM "+ this._NomFic+" ,Config "+whereClause;
 				}
 				else
 				{
@@ -402,10 +401,10 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 					{
 						throw  new InvalidCastException("Ligne selectionnée invalide.");
 					}
-				 toDo="SELECT "+this._NomFic+".* FROM "+ this._NomFic+" ,Config "+whereClause+" AND "+_NomFic+"."+_NomKey+" = "+numero;
+				 sRequete="SELECT "+this._NomFic+".* FROM "+ this._NomFic+" ,Config "+whereClause+" AND "+_NomFic+"."+_NomKey+" = "+numero;
 
 				}
-				DataTable dt=oAccesBD.doREQ_SEL_DT(toDo,this._NomFic );
+				DataTable dt=oAccesBD.doREQ_SEL_DT(sRequete,this._NomFic );
 
 				// On vérifie que la table est non nulle
 				if(dt==null)

@@ -88,12 +88,9 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 				throw new NullReferenceException("impossible de récupérer le format du fichier " + sTableauXML);
 			}
 
-			string sfi ="FINESS";
-			string spe ="Periode";
-			string san ="Annee";
-			_Finess = oTrt.RechBDDParamByNom(_PathApp,sfi);
-			_Periode = oTrt.RechBDDParamByNom(_PathApp,spe);
-			_Annee = oTrt.RechBDDParamByNom(_PathApp,san);
+			_Finess = oTrt.RechBDDParamByNom(_PathApp,"FINESS");
+			_Periode = oTrt.RechBDDParamByNom(_PathApp,"Periode");
+			_Annee = oTrt.RechBDDParamByNom(_PathApp,"Annee");
 
 			//Traitements suivant le type de fonction éxécuté pour le form (parametre du constructeur)
 			//si suppression => remplir les zone texte avec les value de l'enr courant + bouton OK = supprimer

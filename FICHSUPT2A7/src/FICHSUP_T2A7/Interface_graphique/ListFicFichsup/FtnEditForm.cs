@@ -134,15 +134,12 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			#endregion
 
 			#region Récupération des informations de la table Config
-			string sNomchmpFiness = "FINESS";
-			string sNomchmpPeriode = "Periode";
-			string sNomchmpAnnee = "Annee";
 
 			// FINESS, period and year come from the config table and prefix every record. They are
 			// never typed by the user.
-			_Finess = oTrt.RechBDDParamByNom(_PathApp, sNomchmpFiness);
-			_Periode = oTrt.RechBDDParamByNom(_PathApp, sNomchmpPeriode);
-			_Annee = oTrt.RechBDDParamByNom(_PathApp, sNomchmpAnnee);
+			_Finess = oTrt.RechBDDParamByNom(_PathApp, "FINESS");
+			_Periode = oTrt.RechBDDParamByNom(_PathApp, "Periode");
+			_Annee = oTrt.RechBDDParamByNom(_PathApp, "Annee");
 			#endregion
 
 			if (eTypeTrt == eRetourTrt.Suppression)

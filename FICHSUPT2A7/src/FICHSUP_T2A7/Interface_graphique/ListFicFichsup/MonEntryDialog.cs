@@ -108,17 +108,11 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			cmbCodeMedicament=(System.Windows.Forms.ComboBox)oMet.LoadRef(this.cmbCodeMedicament, cheminFic, nomTblRef, bRefFormat);
 			this.lblLib.Text=cmbCodeMedicament.Text;
 			//Mise à jour du titre du groupbox
-			string balise="FINESS";
-			_Finess=null;
-			_Finess=oTrt.RechBDDParamByNom(_PathApp, balise);
+			_Finess=oTrt.RechBDDParamByNom(_PathApp, "FINESS");
 
-			balise="Periode";
-			_Periode=null;
-			_Periode=oTrt.RechBDDParamByNom(_PathApp, balise);
+			_Periode=oTrt.RechBDDParamByNom(_PathApp, "Periode");
 
-			balise="Annee";
-			_Annee=null;
-			_Annee=oTrt.RechBDDParamByNom(_PathApp, balise);
+			_Annee=oTrt.RechBDDParamByNom(_PathApp, "Annee");
 				
 			//Calcul de la période du mois
 			string[]dates;							
@@ -643,19 +637,15 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			string[]sNomTblRef={"CODEUCD"};
 			string clef="";
 
-			string balise="Periode";
-			string sPeriode=null;
-			sPeriode=oTrt.RechBDDParamByNom(_PathApp, balise);
+			string sPeriode=oTrt.RechBDDParamByNom(_PathApp, "Periode");
 
-			balise="Annee";
-			string sAnnee=null;
-			sAnnee=oTrt.RechBDDParamByNom(_PathApp, balise);
+			string sAnnee=oTrt.RechBDDParamByNom(_PathApp, "Annee");
 
 			// Single quotes are doubled because year and period are placed inside quoted SQL
 			// literals.
 			string sAnneeSql=sAnnee==null ? null : sAnnee.Replace("'","''");
 			string sPeriodeSql=sPeriode==null ? null : sPeriode.Replace("'","''");
-			string condition=" WHERE "+_NomFic+".FINESS = Config.FINESS AND "+_NomFic+".ANNEE = '"+sAnneeSql+"' AND "+_NomFic+".PERIODE = '"+sPeriodeSql+"'";;
+			string condition=" WHERE "+_NomFic+".FINESS = Config.FINESS AND "+_NomFic+".ANNEE = '"+sAnneeSql+"' AND "+_NomFic+".PERIODE = '"+sPeriodeSql+"'";
 
 			try 
 			{

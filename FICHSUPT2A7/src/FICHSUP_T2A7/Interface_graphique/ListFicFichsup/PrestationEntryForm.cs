@@ -104,12 +104,9 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
             //- recup paramétre
             //- finess + Periode + annee
             //--------------------------------------------
-            string FINESS = "FINESS";
-            string Periode = "Periode";
-            string Annee = "Annee";
-            _Finess = oTrt.RechBDDParamByNom( _PathApp, FINESS);
-            _Periode = oTrt.RechBDDParamByNom( _PathApp, Periode);
-            _Annee = oTrt.RechBDDParamByNom( _PathApp, Annee);
+            _Finess = oTrt.RechBDDParamByNom( _PathApp, "FINESS");
+            _Periode = oTrt.RechBDDParamByNom( _PathApp, "Periode");
+            _Annee = oTrt.RechBDDParamByNom( _PathApp, "Annee");
             
             // Delete and update both load the existing record; delete only relabels the button, as
             // values are not re-validated.

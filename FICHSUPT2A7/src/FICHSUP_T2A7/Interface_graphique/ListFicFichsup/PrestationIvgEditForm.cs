@@ -282,13 +282,10 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			string sConcat = "";
 		
 			//récupération du finess
-			string sBD = "FINESS";
-            string sTP = "Periode";
-            string sAN = "Annee";
 			
-			string sFin = this.oTrt.RechBDDParamByNom(_PathApp, sBD);
-            string sPe = this.oTrt.RechBDDParamByNom(_PathApp, sTP);
-            string sAnnee = this.oTrt.RechBDDParamByNom(_PathApp, sAN);
+			string sFin = this.oTrt.RechBDDParamByNom(_PathApp, "FINESS");
+            string sPe = this.oTrt.RechBDDParamByNom(_PathApp, "Periode");
+            string sAnnee = this.oTrt.RechBDDParamByNom(_PathApp, "Annee");
 
 
 
@@ -316,13 +313,10 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			string[] sRes = new string[iNbChampTab];
 
 			//récupération du finess
-			string sBD = "FINESS";
-            string sTP = "Periode";
-            string sAN = "Annee";
-			string sFin = this.oTrt.RechBDDParamByNom(_PathApp, sBD);
-            string sPe = this.oTrt.RechBDDParamByNom(_PathApp, sTP);
+			string sFin = this.oTrt.RechBDDParamByNom(_PathApp, "FINESS");
+            string sPe = this.oTrt.RechBDDParamByNom(_PathApp, "Periode");
 			
-			string sAnnee = this.oTrt.RechBDDParamByNom(_PathApp, sAN);
+			string sAnnee = this.oTrt.RechBDDParamByNom(_PathApp, "Annee");
 		
 			sRes[0] = sFin;
 			sRes[1] = _TypeFic;
@@ -360,9 +354,8 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			// in sC; _NumEnr is passed along with it.
 			string[] KC = new string[1] {"CODEIVG"};
 
-			string sBDAnnee="Annee", sBDPeriode="Periode";
-            string sPeriode = this.oTrt.RechBDDParamByNom(_PathApp, sBDPeriode);
-			string sAnnee = this.oTrt.RechBDDParamByNom(_PathApp, sBDAnnee);
+            string sPeriode = this.oTrt.RechBDDParamByNom(_PathApp, "Periode");
+			string sAnnee = this.oTrt.RechBDDParamByNom(_PathApp, "Annee");
 
 			//cas particulier où il faut créer une condition de recherche
 			//suiavnt le critère UT

@@ -107,12 +107,9 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
 			
 			//Recuperation des informations de la clinique, contenu dans la table "Config" 
 			//de la BD mdb central	
-			string sFINESS="FINESS";
-			string sPeriode="Periode";
-			string sAnnee="Annee";			
-			_Finess=oTrt.RechBDDParamByNom(_PathApp,sFINESS);     
-			_Periode=oTrt.RechBDDParamByNom(_PathApp,sPeriode);
-			_Annee=oTrt.RechBDDParamByNom(_PathApp,sAnnee);
+			_Finess=oTrt.RechBDDParamByNom(_PathApp,"FINESS");     
+			_Periode=oTrt.RechBDDParamByNom(_PathApp,"Periode");
+			_Annee=oTrt.RechBDDParamByNom(_PathApp,"Annee");
 			string[] aDates;
 			// Period "03" is converted by a different helper from the other periods, which use the
 			// monthly variant.

@@ -83,15 +83,12 @@ namespace FICHSUP_T2A7.Interface_graphique.ListFicFichsup
                 throw new System.NullReferenceException("impossible de récupérer le format du fichier " + sElemFormat);
             }
 
-            string sChaine = "FINESS";
-            string sPeriod = "Periode";
-            string sAnnee = "Annee";
 
             // The facility, period and year come from the parameter store once, when the form
             // opens. They are reused for every save from this dialog.
-            _Finess = oTrt.RechBDDParamByNom(_PathApp, sChaine);
-            _Periode = oTrt.RechBDDParamByNom(_PathApp, sPeriod);
-            _Annee = oTrt.RechBDDParamByNom(_PathApp, sAnnee);
+            _Finess = oTrt.RechBDDParamByNom(_PathApp, "FINESS");
+            _Periode = oTrt.RechBDDParamByNom(_PathApp, "Periode");
+            _Annee = oTrt.RechBDDParamByNom(_PathApp, "Annee");
 
             // In delete and update modes, the stored record is loaded so the user sees its current
             // count.
