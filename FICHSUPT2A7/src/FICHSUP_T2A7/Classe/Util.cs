@@ -447,7 +447,7 @@ namespace FICHSUP_T2A7.Classe
                                 oComboBox.ValueMember = DfltVwVal;
                                 if (bConcat)
                                 {
-                                    oComboBox.DisplayMember = DfltVwVal + DfltVwDisp; ;
+                                    oComboBox.DisplayMember = DfltVwVal + DfltVwDisp;
                                 }
                                 else
                                 {
@@ -466,7 +466,7 @@ namespace FICHSUP_T2A7.Classe
                                 oQUATEVIAComboBox.ValueMember = DfltVwVal;
                                 if (bConcat)
                                 {
-                                    oQUATEVIAComboBox.DisplayMember = DfltVwVal + DfltVwDisp; ;
+                                    oQUATEVIAComboBox.DisplayMember = DfltVwVal + DfltVwDisp;
                                 }
                                 else
                                 {

@@ -572,7 +572,7 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
             DateTime dtMaintenant = DateTime.Now;
             string[] result = dtMaintenant.Date.ToString("d").Split(charSeparator);
             return result[0].PadLeft(2, '0') + result[1].PadLeft(2, '0') + result[2].PadLeft(4, '0') + dtMaintenant.Hour.ToString().PadLeft(2, '0') +
-                dtMaintenant.Minute.ToString().PadLeft(2, '0') + dtMaintenant.Second.ToString().PadLeft(2, '0'); ;
+                dtMaintenant.Minute.ToString().PadLeft(2, '0') + dtMaintenant.Second.ToString().PadLeft(2, '0');
             
         }
 
