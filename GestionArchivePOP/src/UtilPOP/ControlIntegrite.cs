@@ -10,10 +10,6 @@ namespace UtilPOP
 	/// </summary>
 	public class ControlIntegrite
 	{
-		public ControlIntegrite()
-		{
-		}
-
 		/// <summary>
 		/// Empreinte du contenu des fichiers de la liste, dans l'ordre ; un fichier absent est ignoré
 		/// </summary>

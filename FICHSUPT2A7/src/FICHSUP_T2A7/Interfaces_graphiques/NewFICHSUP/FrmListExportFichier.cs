@@ -457,11 +457,11 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
                 cmbPeriode.SelectedIndexChanged += new EventHandler(this.cmbPeriode_SelectedIndexChanged);
                 cmbAnnee.SelectedIndexChanged += new EventHandler(this.cmbAnnee_SelectedIndexChanged);
 
-                string sDateSejS = _oTrtBD.RechBDDParamByNom("STC");
+                string sSTC = _oTrtBD.RechBDDParamByNom("STC");
 
                 // The stored "STC" parameter chooses the initial radio button. Its CheckedChanged
                 // handler then fills the file list.
-                if (sDateSejS == "1")
+                if (sSTC == "1")
                 {
                     radioButtonSTC.Checked = true;
                 }
@@ -601,8 +601,8 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
                 // Column positions in the reference row returned by InfoFichier: 0 is the file
                 // name used as the package comment, 2 is the archive type, 3 (used below) is the
                 // config key of the format description file.
-                int FINESSInFileInfo, FileNameInFileInfo;
-                FileNameInFileInfo = 0; FINESSInFileInfo = 2;
+                int TypeArchiveInFileInfo, FileNameInFileInfo;
+                FileNameInFileInfo = 0; TypeArchiveInFileInfo = 2;
                 
                 _ListFicZip = "";
                 // The finally block restores the cursor on every exit, including the early return
@@ -666,13 +666,13 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
                     // still goes on, because data was written.
                     if (sRetour != "ErreurFichier")
                     {
-                        int IntCloreResultOK;
-                        int IntCloreResultKO;
-                        int IntInformationResult;
+                        int iNbLu;
+                        int iNbOK;
+                        int iNbKO;
 
                         // contrôle du fichier TMP par rapport au format
                         _oFmt.ControlValidFic(_PathApplication, spathFichierTmpTmp, _NomLog + ".val", sPathFichierTmp, sCheminFichier,
-                                     out IntCloreResultOK, out IntCloreResultKO, out IntInformationResult);
+                                     out iNbLu, out iNbOK, out iNbKO);
 
                         // supprime le fichier temporaire
                         System.IO.File.Delete(spathFichierTmpTmp);
@@ -680,7 +680,7 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
                         // Format problems are appended to the log and flagged in the return
                         // string, so the final message becomes a warning. The .val file is then
                         // removed, so each file's report is copied only once.
-                        if (IntInformationResult > 0)
+                        if (iNbKO > 0)
                         {
                             sRetourExport +=";ErreurFormat";
                             // rajoute le contenu du fichier fval au fichier log : log
@@ -704,7 +704,7 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
                         }
                         else
                         {                      
-                            CreationArchive(dr.ItemArray[FINESSInFileInfo].ToString(), sPathFichierTmp, _PathFichierZip, dr.ItemArray[FileNameInFileInfo].ToString());
+                            CreationArchive(dr.ItemArray[TypeArchiveInFileInfo].ToString(), sPathFichierTmp, _PathFichierZip, dr.ItemArray[FileNameInFileInfo].ToString());
                             // s'il le dossier sauvegarde n'existe pas dans le répertoire de FICHSUP, il est crée
                             if (!Directory.Exists(_PathApplication + System.Configuration.ConfigurationSettings.AppSettings["sauvegarde"]))
                                 Directory.CreateDirectory(_PathApplication + System.Configuration.ConfigurationSettings.AppSettings["sauvegarde"]);
@@ -953,9 +953,6 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
             try
             {
 
-                //definit le type d'archive
-                String sTypeArch = TypArch; 
-
                 /*--------------
                  --calcul signature application generatrice
 
@@ -1002,24 +999,19 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
                 /*--------------
                  --calcul signature
                  --------------*/
-                ControlIntegrite cintegrite = new ControlIntegrite();
                 String sSignatureApplicationGeneratrice = ControlIntegrite.CalculVersion(ListDllExePourLaSignature);
 
 
 
-                string finess = _Finess;
-                string periode = _Periode;
-                string annee = _Annee;
-
                 GestionArchivePop.ePOPArchive panier = new GestionArchivePop.ePOPArchive();
                 panier.ajoutFichier(sCheminFichier);
-                panier.Annee = annee;
+                panier.Annee = _Annee;
 
                 panier.ApplicationCible = "mat2a";
                 panier.ApplicationGeneratrice = sVersionLongueFich;
                 panier.ChampPMSI = "mco";
                 panier.Statut = "dgf";
-                panier.Finess = finess;
+                panier.Finess = _Finess;
                 panier.NbPartiesArchive = "1";
                 panier.NumeroArchive = "0";
 
@@ -1030,13 +1022,13 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
                 {
                     panier.Periode = "00"; 
                 }
-                else panier.Periode = periode;
+                else panier.Periode = _Periode;
 
                 panier.SignatureApplicationGeneratrice = sSignatureApplicationGeneratrice;
-                panier.TypeArchive = sTypeArch;
+                panier.TypeArchive = TypArch;
 
                 // The archive ID is the fingerprint of the data file followed by the archive type.
-                panier.ArchiveID = ControlIntegrite.CalculVersion(tbCheminFichier) + sTypeArch;
+                panier.ArchiveID = ControlIntegrite.CalculVersion(tbCheminFichier) + TypArch;
 
                 panier.DatafileName = "Data.zip";
                 panier.Commentaire = sNomFichier;                
@@ -1082,7 +1074,7 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
             // InfoCfg returns the list of files named in the cfg. Every one of them must exist on
             // disk, otherwise null is returned after a message.
             string[] sListFichierPourLaSignature;
-            sListFichierPourLaSignature = (String[])_oMet.InfoCfg(_PathApplication, out sVersion, out sSignature, _PathApplication + System.Configuration.ConfigurationSettings.AppSettings["cfg"]);
+            sListFichierPourLaSignature = _oMet.InfoCfg(_PathApplication, out sVersion, out sSignature, _PathApplication + System.Configuration.ConfigurationSettings.AppSettings["cfg"]);
             
             if (sListFichierPourLaSignature == null)
             {
