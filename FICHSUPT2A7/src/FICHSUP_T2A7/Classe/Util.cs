@@ -910,7 +910,7 @@ namespace FICHSUP_T2A7.Classe
                                 if (sMontant == "0" || sMontant == "") { sReturnMontant = "0"; }
                                 else
                                 {
-                                    sReturnMontant = sMontant.ToString();
+                                    sReturnMontant = sMontant;
                                     int i = sReturnMontant.IndexOf(",");
                                     if (i != -1)
                                     {
@@ -937,7 +937,7 @@ namespace FICHSUP_T2A7.Classe
                             if (sMontant == "0" || sMontant == "") { sReturnMontant = "0"; }
                             else
                             {
-                                sReturnMontant = sMontant.ToString();
+                                sReturnMontant = sMontant;
                                 int i = sReturnMontant.IndexOf(",");
                                 if (i != -1)
                                 {

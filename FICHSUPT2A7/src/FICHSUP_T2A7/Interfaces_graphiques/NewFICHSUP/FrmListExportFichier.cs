@@ -924,7 +924,7 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
                 // the return value.
                 if (_oFct.bCompListe(sTypeFic, lst) && sRetour != "ErreurFichier")
                 {
-                    VerifCodeExite(sTypeFic);
+                    VerifCodeExiste(sTypeFic);
                     // "0" means no fallback happened, so the authorisation check uses the chosen
                     // period. Otherwise it checks the month that was actually exported.
                     if (sPeriodeTopWin == "0")
@@ -1444,7 +1444,7 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
                        else sPeriodeM = iPeriode.ToString();
 
                        sRqPeriode = sRequete.Replace("?",iPeriode.ToString());
-                       sRqPeriode = sRqPeriode.Replace("@", sPeriodeM.ToString());
+                       sRqPeriode = sRqPeriode.Replace("@", sPeriodeM);
 
                        // éxécute la requête
                        DataTable DT = _oBD.doREQ_SEL_DT(sRqPeriode, "Tmp");
@@ -1483,7 +1483,7 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
         }
 
 
-        private void VerifCodeExite( String TypeFichier)
+        private void VerifCodeExiste( String TypeFichier)
         {
             try
             {
@@ -1565,8 +1565,6 @@ namespace FICHSUP_T2A7.Interfaces_graphiques.NewFICHSUP
 
         private void txtFINESS_Validating(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            System.Windows.Forms.TextBox NomTextbox = (System.Windows.Forms.TextBox)sender;
-
             // Nine characters: two digits or "2A"/"2B", then seven digits, e.g. 2A0000001.
             // Cancelling keeps the focus in the box until the value matches.
             System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(@"^(\d{2}|[2][AB])\d{7}$");
